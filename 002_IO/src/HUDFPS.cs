@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty; holds no behaviour.
+/// </summary>
+public class HUDFPS : MonoBehaviour {
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Base touch receiver; the default touch-down plays the button sound.
+/// </summary>
+public class Touchable : MonoBehaviour {
+
+    public virtual void OnTouchDown(Vector2 touchPosition) 
+    {
+        SoundManager.instance.PlayButtonSound();
+    }
+    
+    public virtual void OnTouchUp() 
+    {
+    
+    }
+    
+    public virtual void OnTouchDrag (Vector2 touchPosition)
+    {
+    
+    }
+}

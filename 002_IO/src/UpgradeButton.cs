@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class UpgradeButton : Button {
+    public  TextMesh priceText;
+    public  TextMesh levelText;
+    public  GameObject[] lockObjects;
+    public  GameObject[] unlockObjects;
+
+    /// <summary>
+    /// True shows the lock objects and hides the unlock objects; false does the reverse.
+    /// </summary>
+    public void Lock(bool value)
+    {
+        for (int i = 0; i < lockObjects.Length; ++i)
+        {
+            lockObjects[i].SetActive(value);
+        }
+
+        for (int i = 0; i < unlockObjects.Length; ++i)
+        {
+            unlockObjects[i].SetActive(!value);
+        }
+    }
+}
