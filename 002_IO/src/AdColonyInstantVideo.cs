@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 using UnityEngine.Advertisements;
 
 public class AdColonyInstantVideo : MonoBehaviour 
@@ -32,7 +31,7 @@ public class AdColonyInstantVideo : MonoBehaviour
 	}
 	void Start()
 	{
-		NetworkChecker.RegisterConnectivityChangeHandler(ConnectChanged);
+		NetworkCheckerAndroid.onConnectivityChange += ConnectChanged;
 		hasAd = AdColonyManager.CanShowAd ();
 		// Polls every 8 seconds, first after 8, so the banner follows ad readiness and
 		// connectivity.
@@ -76,7 +75,7 @@ public class AdColonyInstantVideo : MonoBehaviour
 		Debug.Log ("REFRESHER");
 		// All three must hold to show; otherwise a new ad is requested and a visible banner snaps
 		// back.
-		if (jumpSlide && MoPubUniversal.IsVideoInterstitialReady (videoId) && NetworkChecker.CheckConnectivity())
+		if (jumpSlide && MoPubUniversal.IsVideoInterstitialReady (videoId) && NetworkCheckerAndroid.instance.CheckConnectivity())
 		{
 			if (!isVisible)
 			{

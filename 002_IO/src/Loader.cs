@@ -1,10 +1,8 @@
 using System.Security.Cryptography;
 using UnityEngine;
-using Prime31;
 using System.Collections.Generic;
 using MIVEFEN.MoPubLib;
 using System.Collections;
-using MIVEFEN.AppTrackingBlocker;
 
 #pragma warning disable 0414 
 public class Loader : MonoBehaviour
@@ -51,6 +49,7 @@ public class Loader : MonoBehaviour
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         Notifications.Init();
+        NetworkCheckerAndroid.Init();
         // Kept across scene loads so the coroutine can keep running after MainMenu is loaded.
         DontDestroyOnLoad(gameObject);
 

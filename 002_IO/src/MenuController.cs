@@ -82,11 +82,11 @@ public class MenuController : MonoBehaviour
 		}
 		else
 		{
-			if ( Global.showInGameAd && Global.CanShowAds && TBE.MoPubLib.AdManagerBase<AdManager>.CanShowInGameInterstitial() )
+			if ( Global.showInGameAd && Global.CanShowAds && MIVEFEN.MoPubLib.AdManagerBase<AdManager>.CanShowInGameInterstitial() )
 			{
-				TBE.MoPubLib.AdManagerBase<AdManager>.ShowInGameInterstitial();
+				MIVEFEN.MoPubLib.AdManagerBase<AdManager>.ShowInGameInterstitial();
 				// Reset right after showing so the next interstitial needs a fresh run of games.
-				TBE.MoPubLib.AdManagerBase<AdManager>.ResetGameCounter();
+				MIVEFEN.MoPubLib.AdManagerBase<AdManager>.ResetGameCounter();
 				// Main menu opens three seconds later, leaving the interstitial on screen first.
 				Invoke("OpenMainMenu", 3);
 			}
@@ -692,7 +692,7 @@ public class MenuController : MonoBehaviour
 		SetBackAction();
 	}
 	
-	public void ShowBuyPopup(string name, int price, EmptyDelegate completeAction, EmptyDelegate cancelAction)
+	public void ShowBuyPopup(string name, float price, EmptyDelegate completeAction, EmptyDelegate cancelAction)
 	{
 		popupBuy.gameObject.SetActive(true);
 		popupBuy.SetTexts(name, price.ToString());

@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using Unibill;
+using UnityEngine;
+
+/// <summary>
+/// Keeps the cash balance in PlayerPrefs and sells the store's cash packs through Unibill.
+/// </summary>
+public class ShopManager
+{
+	/// <summary>
+	/// Cash packs of the store. The values line up with SwrveEventsHelper.PurchaseName and with
+	/// BuyMoneyPopupController.texture.
+	/// </summary>
+	public enum PurchaseType
+	{
+		cash_small,
+		cash_medium,
+		cash_large,
+		cash_huge
+	}
+
+	private static readonly int[] rewards = { 5000, 20000, 40000, 100000 };
+
+	private static ShopManager _instance;
+	public static ShopManager instance
+	{
+		get
+		{
+			if (_instance == null)
+			{
+				_instance = new ShopManager();
+			}
+			return _instance;
+		}
+	}
+
+	private string reportItemName = string.Empty;
+	private int reportValue;
+	private PurchaseType buying;
+
+	public decimal GetMoney()
+	{
+		return PlayerPrefs.GetInt("money", TSVManager.instance.StartMoney);
+	}
+
+	public void CreditBalance(int amount, string currency = "", double realPrice = 0)
+	{
+		PlayerPrefs.SetInt("money", (int)GetMoney() + amount);
+		PlayerPrefs.Save();
+	}
+
+	/// <summary>
+	/// Takes the amount when the balance covers it; returns whether it did.
+	/// </summary>
+	public bool DebitBalance(decimal amount)
+	{
+		if (GetMoney() < amount)
+		{
+			return false;
+		}
+		PlayerPrefs.SetInt("money", (int)(GetMoney() - amount));
+		PlayerPrefs.Save();
+		return true;
+	}
+
+	public string GetPrice(string productId)
+	{
+		return Unibiller.GetPurchasableItemById(productId).localizedPriceString;
+	}
+
+	public string GetPrice(PurchaseType type)
+	{
+		return GetPrice(type.ToString());
+	}
+
+	public int GetReward(PurchaseType type)
+	{
+		return rewards[(int)type];
+	}
+
+	/// <summary>
+	/// Buys a cash pack from the store; the reward is credited once the store reports it paid.
+	/// </summary>
+	public void Buy(PurchaseType type, string itemName, string source)
+	{
+		buying = type;
+		InitSwrveReportData(itemName, GetReward(type));
+		SwrveComponent.Instance.SDK.NamedEvent("shop.purchase_started", new Dictionary<string, string> { { "item", itemName }, { "source", source } });
+		Unibiller.onPurchaseCompleteEvent += CashBought;
+		Unibiller.onPurchaseFailed += CashBuyingFailed;
+		Unibiller.initiatePurchase(Unibiller.GetPurchasableItemById(type.ToString()), string.Empty);
+	}
+
+	private void CashBought(PurchaseEvent purchase)
+	{
+		Unibiller.onPurchaseCompleteEvent -= CashBought;
+		Unibiller.onPurchaseFailed -= CashBuyingFailed;
+		CreditBalance(GetReward(buying), SwrveEventsHelper.Currency, (double)purchase.PurchasedItem.priceInLocalCurrency);
+		if (MenuController.instance != null)
+		{
+			MenuController.instance.UpdateMoney();
+		}
+		ReportPurchaseCompleteEvent(purchase);
+	}
+
+	private void CashBuyingFailed(PurchaseFailedEvent failure)
+	{
+		Unibiller.onPurchaseCompleteEvent -= CashBought;
+		Unibiller.onPurchaseFailed -= CashBuyingFailed;
+		ReportPurchaseFailed(failure);
+	}
+
+	/// <summary>
+	/// Item name and value reported with the next completed or failed store purchase.
+	/// </summary>
+	public void InitSwrveReportData(string itemName, int value)
+	{
+		reportItemName = itemName;
+		reportValue = value;
+	}
+
+	/// <summary>
+	/// Reports a paid store purchase and marks the first real-money purchase, which
+	/// MenuController.BuyPopupConfirm reads.
+	/// </summary>
+	public void ReportPurchaseCompleteEvent(PurchaseEvent purchase)
+	{
+		SwrveComponent.Instance.SDK.Iap(1, reportItemName, (double)purchase.PurchasedItem.priceInLocalCurrency, "USD");
+		if (reportValue > 0)
+		{
+			SwrveComponent.Instance.SDK.NamedEvent("shop.currency_given", new Dictionary<string, string> { { "item", reportItemName }, { "amount", reportValue.ToString() } });
+		}
+		PlayerPrefs.SetInt("firstINAP", 1);
+		PlayerPrefs.Save();
+	}
+
+	public void ReportPurchaseFailed(PurchaseFailedEvent failure)
+	{
+		SwrveComponent.Instance.SDK.NamedEvent("shop.purchase_failed", new Dictionary<string, string> { { "item", reportItemName }, { "reason", failure.Reason } });
+		if (MenuController.instance != null)
+		{
+			MenuController.instance.ShowFailedPurchase();
+		}
+	}
+}

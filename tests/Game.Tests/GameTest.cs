@@ -1,0 +1,62 @@
+using System.Reflection;
+using com.tb.connectiontypecheck;
+using GooglePlayGames;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Every test starts from clean state: engine reset, PlayerPrefs empty, stand-in switches and the
+/// game's statics that live across scenes back to their start values.
+/// </summary>
+public abstract class GameTest
+{
+	private static bool registered;
+
+	protected GameTest()
+	{
+		StandIn.Reset();
+		PlayerPrefs.DeleteAll();
+		if (!registered)
+		{
+			Host.Scenes.Register();
+			registered = true;
+		}
+		AdsStandIn.Reset();
+		Unibiller.Reset();
+		PlayGamesPlatform.ResetStandIn();
+		MainActivity.ResetStandIn();
+		SwrveSDK.Records.Clear();
+		Notifications.scheduled.Clear();
+		typeof(MenuController).GetField("firstTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+		Global.playModeType = Global.PlayModeType.one_line;
+		Global.sceneType = Global.SceneType.suburbs;
+		Global.loaderDone = Global.garageFirst = Global.shopFirst = Global.noAds = Global.showInGameAd = false;
+		CarsData.carsInfo = null;
+		UpdateRewards.s_UpdateChecked = false;
+		ShowResultsOrVideo.s_GameplayCounter = 0;
+		ReviveWindow.s_CanRevive = true;
+	}
+
+	/// <summary>
+	/// Starts the game as the player does, with the privacy notice already accepted, and runs until
+	/// the loader is done.
+	/// </summary>
+	protected static void Boot()
+	{
+		PlayerPrefs.SetInt("privacyAccepted", 1);
+		StandIn.LoadScene("Loader");
+		Assert.True(StandIn.RunUntil(() => Global.loaderDone, 30f));
+	}
+
+	protected static void Tap(string name)
+	{
+		Host.Commands.Tap(name);
+	}
+
+	protected static TextMesh Text(string name)
+	{
+		return Host.Commands.Find(name).GetComponent<TextMesh>();
+	}
+}
