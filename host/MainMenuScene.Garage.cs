@@ -7,6 +7,10 @@ namespace Host
 	/// </summary>
 	public static partial class Scenes
 	{
+		private static void RegisterGarage()
+		{
+		}
+
 		private static void Garage(MenuController menu)
 		{
 		}

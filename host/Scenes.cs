@@ -13,6 +13,7 @@ namespace Host
 			StandIn.RegisterScene("Loader", Loader);
 			StandIn.RegisterScene("MainMenu", MainMenu);
 			StandIn.RegisterScene("loader_scene", LoaderScene);
+			RegisterGarage();
 			RegisterRace();
 		}
 

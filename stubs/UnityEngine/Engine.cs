@@ -23,18 +23,6 @@ namespace UnityEngine
 			public bool cancelled;
 		}
 
-		class PendingLoad
-		{
-			public string name;
-			public AsyncOperation op;
-		}
-
-		class PendingDestroy
-		{
-			public Object obj;
-			public double due;
-		}
-
 		// Live scene GameObjects (roots and children) in creation order; assets are not here.
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
@@ -46,8 +34,8 @@ namespace UnityEngine
 		static HashSet<MonoBehaviour> pendingSet = new HashSet<MonoBehaviour>();
 		static List<Invocation> invokes = new List<Invocation>();
 		static List<Coroutine> coroutines = new List<Coroutine>();
-		static List<PendingLoad> loads = new List<PendingLoad>();
-		static List<PendingDestroy> destroys = new List<PendingDestroy>();
+		static List<(string name, AsyncOperation op)> loads = new List<(string, AsyncOperation)>();
+		static List<(Object obj, double due)> destroys = new List<(Object, double)>();
 		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 		static Collider mouseTarget;
 		static Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
@@ -417,7 +405,7 @@ namespace UnityEngine
 		{
 			if (ReferenceEquals(obj, null) || obj.destroyed)
 				return;
-			destroys.Add(new PendingDestroy { obj = obj, due = Time.now + t });
+			destroys.Add((obj, Time.now + t));
 		}
 
 		internal static void DestroyNow(Object obj)
@@ -503,7 +491,7 @@ namespace UnityEngine
 
 		static void RunDestroys()
 		{
-			foreach (PendingDestroy d in destroys.ToArray())
+			foreach ((Object obj, double due) d in destroys.ToArray())
 			{
 				if (Time.now < d.due - Eps)
 					continue;
@@ -529,7 +517,7 @@ namespace UnityEngine
 		{
 			CheckScene(name);
 			AsyncOperation op = new AsyncOperation();
-			loads.Add(new PendingLoad { name = name, op = op });
+			loads.Add((name, op));
 			return op;
 		}
 
@@ -868,9 +856,9 @@ namespace UnityEngine
 			Collisions();
 			if (loads.Count > 0)
 			{
-				PendingLoad[] due = loads.ToArray();
+				var due = loads.ToArray();
 				loads.Clear();
-				foreach (PendingLoad l in due)
+				foreach (var l in due)
 				{
 					LoadNow(l.name);
 					l.op.isDone = true;
