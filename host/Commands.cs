@@ -119,6 +119,7 @@ namespace Host
 				case "resume": StandIn.Pause(false); StandIn.Step(); break;
 				case "net": Net(words[1] == "on"); StandIn.Step(); break;
 				case "signin": PlayGamesPlatform.SignInAllowed = words[1] == "on"; break;
+				case "server": PlayGamesPlatform.AnswerRequests = words[1] == "on"; break;
 				case "ads": AdsStandIn.Fill = words[1] == "on"; break;
 				case "board": PlayGamesPlatform.AddRow(Scenes.LeaderboardId(words[1]), words[2].ToLowerInvariant(), words[2], long.Parse(words[3])); break;
 				case "show": Console.Write(Show()); break;

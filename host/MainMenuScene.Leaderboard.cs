@@ -20,7 +20,7 @@ namespace Host
 			FieldUI[] fields = new FieldUI[9];
 			for (int i = 0; i < 9; i++)
 			{
-				fields[i] = Row("Row" + (i + 1), container.transform, 220f - i * 60f);
+				fields[i] = Row("Row" + (i + 1), container.transform, 210f - i * 60f);
 			}
 			Set(board, "_Fields", fields);
 			Set(board, "_Container", container);
@@ -35,7 +35,7 @@ namespace Host
 			for (int i = 0; i < 3; i++)
 			{
 				pages[i] = Build.Sprite("Page" + i, panel.transform, -30f + i * 30f, -300f, 10f, 10f);
-				tabs[i] = Build.Text("Tab" + i, panel.transform, 0f, 320f, titles[i]).gameObject;
+				tabs[i] = Build.Text("Tab" + i, panel.transform, 0f, 335f, titles[i]).gameObject;
 				tabs[i].SetActive(false);
 			}
 			Set(board, "_Pages", pages);
@@ -61,11 +61,11 @@ namespace Host
 			Set(board, "_Blocker", blocker);
 
 			TextMesh[] weeks = {
-				Build.Button("ButtonCurrentWeek", panel.transform, -100f, 270f, panel, "ShowCurrentWeek", "THIS WEEK", 180f, 40f).GetComponentInChildren<TextMesh>(),
-				Build.Button("ButtonLastWeek", panel.transform, 100f, 270f, panel, "ShowLastWeek", "LAST WEEK", 180f, 40f).GetComponentInChildren<TextMesh>()
+				Build.Button("ButtonCurrentWeek", panel.transform, -100f, 300f, panel, "ShowCurrentWeek", "THIS WEEK", 180f, 40f).GetComponentInChildren<TextMesh>(),
+				Build.Button("ButtonLastWeek", panel.transform, 100f, 300f, panel, "ShowLastWeek", "LAST WEEK", 180f, 40f).GetComponentInChildren<TextMesh>()
 			};
 			Set(board, "_WeekTabs", weeks);
-			Set(board, "_WeekSelector", Build.Sprite("WeekSelector", panel.transform, -100f, 270f, 180f, 40f).gameObject);
+			Set(board, "_WeekSelector", Build.Sprite("WeekSelector", panel.transform, -100f, 300f, 180f, 40f).gameObject);
 			Set(board, "_ActiveWeekColor", Color.white);
 			Set(board, "_InactiveWeekColor", new Color(0.5f, 0.5f, 0.5f));
 			GameObject arrow = Build.Button("ButtonLeaderboardArrow", panel.transform, -270f, 0f, panel, "Show", null, 40f, 120f);

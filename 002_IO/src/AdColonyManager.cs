@@ -8,7 +8,11 @@ public static class AdColonyManager
 		return MoPubUniversal.IsVideoInterstitialReady("YOUR_MOPUB_AD_UNIT_ID");
 	}
 
+	/// <summary>
+	/// Tells the banner whether a video is ready now.
+	/// </summary>
 	public static void CheckState()
 	{
+		AdColonyInstantVideo.instance.SetHasAd(CanShowAd());
 	}
 }

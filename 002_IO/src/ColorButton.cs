@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A paint of the garage: a tap previews it, a second tap buys it (GarageController.BuyColor).
+/// A paint of the garage: an owned one is chosen at a tap; else a tap previews it and a second
+/// tap buys it (GarageController.BuyColor).
 /// </summary>
 public class ColorButton : Touchable
 {
@@ -14,7 +15,14 @@ public class ColorButton : Touchable
 
 	public override void OnTouchUp()
 	{
-		garageController.BuyColor(this);
+		if (GarageController.CurrentCarInfo.colors[id] || price == 0)
+		{
+			garageController.SelectColor(id, true);
+		}
+		else
+		{
+			garageController.BuyColor(this);
+		}
 	}
 
 	/// <summary>

@@ -286,6 +286,8 @@ public class GarageController : MonoBehaviour
 		this.colorBorder.transform.position = new Vector3(this.colorButtons[this.selectedColorIndex].transform.position.x, this.colorButtons[this.selectedColorIndex].transform.position.y, this.colorButtons[this.selectedColorIndex].transform.position.z);
 		if (buy)
 		{
+			// A saved colour is also the one that cancelling a later preview reverts to.
+			this.currentColor = colorIndex;
 			CarsData.carsInfo[GarageController.selectedCarIndex].color = this.selectedColorIndex;
 			CarsData.carsInfo[GarageController.selectedCarIndex].Save();
 		}
@@ -594,6 +596,11 @@ public class GarageController : MonoBehaviour
 		this.SR_Decal.sprite = CarsData.instance.cars[GarageController.selectedCarIndex].decals[this.selectedDecalIndex].DecalIcon;
 		CarsData.carsInfo[GarageController.selectedCarIndex].decal = this.selectedDecalIndex;
 		CarsData.carsInfo[GarageController.selectedCarIndex].Save();
+		// An owned decal is also the one that leaving a later preview reverts to.
+		if (CarsData.carsInfo[GarageController.selectedCarIndex].decals[this.selectedDecalIndex])
+		{
+			this.currentDecal = this.selectedDecalIndex;
+		}
 		this.ShowBuyPlayButton();
 	}
 

@@ -76,6 +76,8 @@ public static class SwrveUserProperties
 
 		// SaveArray also persists s_Last10Counter, keeping the ring position across runs.
 		SaveArray("s_RacesFinishedLast10", s_RacesFinishedLast10);
+		SaveArray("s_RacesRestartLast10", s_RacesRestartLast10);
+		SaveArray("s_RacesQuitLast10", s_RacesQuitLast10);
 		PlayerPrefs.SetInt("s_RacesFinishedTotal", s_RacesFinishedTotal);
 	}
 	
@@ -97,6 +99,8 @@ public static class SwrveUserProperties
 		s_RacesQuitLast10[s_Last10Counter] = 0;
 
 		SaveArray("s_RacesRestartLast10", s_RacesRestartLast10);
+		SaveArray("s_RacesFinishedLast10", s_RacesFinishedLast10);
+		SaveArray("s_RacesQuitLast10", s_RacesQuitLast10);
 		PlayerPrefs.SetInt("s_RacesRestartTotal", s_RacesRestartTotal);
 	}
 	
@@ -121,6 +125,8 @@ public static class SwrveUserProperties
 		s_RacesQuitLast10[s_Last10Counter] = 1;
 
 		SaveArray("s_RacesQuitLast10", s_RacesQuitLast10);
+		SaveArray("s_RacesFinishedLast10", s_RacesFinishedLast10);
+		SaveArray("s_RacesRestartLast10", s_RacesRestartLast10);
 		PlayerPrefs.SetInt("s_RacesQuitTotal", s_RacesQuitTotal);
 	}
 	#endregion //RACES_STATISTIC

@@ -44,6 +44,19 @@ public class TSVManager
 		public float[] brakeMods;
 	}
 
+	/// <summary>
+	/// A traffic car the race can spawn: its prefab path and speed range in km/h.
+	/// </summary>
+	public class SpawnCar
+	{
+		public string Prefab;
+		public float MinSpeed;
+		public float MaxSpeed;
+	}
+
+	public List<SpawnCar> SpawnCars = new List<SpawnCar>();
+	public float TrafficGap;
+
 	private static TSVManager _instance;
 	public static TSVManager instance
 	{
@@ -155,6 +168,7 @@ public class TSVManager
 	public int OverTakeA { get { return GetInt("OverTakeA"); } }
 	public float ResetT { get { return GetFloat("ResetT"); } }
 	public bool FollowsOrder { get { return GetInt("FollowsOrder") == 1; } }
+	public float RaceTime { get { return GetFloat("RaceTime"); } }
 
 	/// <summary>
 	/// Reward of a daily bonus day, 1 to 5.
@@ -227,11 +241,29 @@ public class TSVManager
 		return null;
 	}
 
+	/// <summary>
+	/// Traffic cars to spawn: each row of TSV/Traffic (prefab path, weight, speed range in km/h)
+	/// repeated by its weight, so a random pick follows the weights.
+	/// </summary>
 	public void CreateSpawnCarsTable()
 	{
+		SpawnCars.Clear();
+		foreach (string[] row in Read("TSV/Traffic"))
+		{
+			SpawnCar car = new SpawnCar { Prefab = row[0], MinSpeed = ParseFloat(row[2]), MaxSpeed = ParseFloat(row[3]) };
+			for (int i = int.Parse(row[1]); i > 0; i--)
+			{
+				SpawnCars.Add(car);
+			}
+		}
 	}
 
+	/// <summary>
+	/// Road distance between traffic cars: TrafficGap at the traffic option's full value, longer
+	/// as the option goes down; 0 spawns none.
+	/// </summary>
 	public void CreateDifficultyData()
 	{
+		TrafficGap = GetFloat("TrafficGap") / PlayerPrefs.GetFloat("traffic", 0.5f);
 	}
 }

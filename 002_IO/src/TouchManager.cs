@@ -92,11 +92,15 @@ public class TouchManager : MonoBehaviour
 		else
 		{
 			Slider slider = (Slider)receiver;
-			Vector3 buttonPos = slider.sliderButton.transform.position;
-			slider.sliderButton.transform.position = new Vector3(worldPos.x, buttonPos.y, buttonPos.z);
+			// The release keeps the position Slider.Update clamped to the bar on the frames before.
 			if (up)
 			{
 				slider.SetNewValue();
+			}
+			else
+			{
+				Vector3 buttonPos = slider.sliderButton.transform.position;
+				slider.sliderButton.transform.position = new Vector3(worldPos.x, buttonPos.y, buttonPos.z);
 			}
 		}
 		if (up)

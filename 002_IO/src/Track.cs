@@ -9,4 +9,12 @@ public class Track
 	public GameObject leftLine;
 	public GameObject rightLine;
 	public bool backward;
+
+	/// <summary>
+	/// z of the lane's middle.
+	/// </summary>
+	public float Center()
+	{
+		return (leftLine.transform.position.z + rightLine.transform.position.z) / 2f;
+	}
 }

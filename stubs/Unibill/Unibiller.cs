@@ -46,18 +46,39 @@ public static class Unibiller
 		return id != null && Items.TryGetValue(id, out item) ? item : null;
 	}
 
+	// Answers on the next frame, as a store does after its own purchase dialog.
 	public static void initiatePurchase(PurchasableItem item, string developerPayload)
 	{
 		Attempts.Add(item == null ? null : item.Id);
-		if (item == null || !succeedNext)
+		bool paid = item != null && succeedNext;
+		if (paid)
+			succeedNext = false;
+		new GameObject("UnibillAnswer").AddComponent<Answer>().Set(item, paid);
+	}
+
+	class Answer : MonoBehaviour
+	{
+		PurchasableItem item;
+		bool paid;
+
+		public void Set(PurchasableItem item, bool paid)
 		{
-			Debug.Log("Unibill purchase failed: " + (item == null ? "unknown item" : item.Id + " unpaid"));
-			onPurchaseFailed?.Invoke(new PurchaseFailedEvent(item, item == null ? "unknown item" : "unpaid"));
-			return;
+			this.item = item;
+			this.paid = paid;
 		}
-		succeedNext = false;
-		Debug.Log("Unibill purchase complete: " + item.Id);
-		onPurchaseCompleteEvent?.Invoke(new PurchaseEvent(item, "standin-receipt-" + (++receipts)));
+
+		void Update()
+		{
+			Destroy(gameObject);
+			if (!paid)
+			{
+				Debug.Log("Unibill purchase failed: " + (item == null ? "unknown item" : item.Id + " unpaid"));
+				onPurchaseFailed?.Invoke(new PurchaseFailedEvent(item, item == null ? "unknown item" : "unpaid"));
+				return;
+			}
+			Debug.Log("Unibill purchase complete: " + item.Id);
+			onPurchaseCompleteEvent?.Invoke(new PurchaseEvent(item, "standin-receipt-" + (++receipts)));
+		}
 	}
 
 	// Stand-in switch, test-only: the next purchase of a known item succeeds (once).

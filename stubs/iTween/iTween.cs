@@ -59,6 +59,15 @@ public class iTween : MonoBehaviour
 
 	static iTween Add(GameObject target, Kind kind, Vector3 from, Vector3 to, float time)
 	{
+		// As iTween's conflict check: a new tween replaces a running one of the same kind.
+		foreach (var old in target.GetComponents<iTween>())
+		{
+			if (old.kind == kind)
+			{
+				old.stopped = true;
+				Destroy(old);
+			}
+		}
 		var tween = target.AddComponent<iTween>();
 		tween.kind = kind;
 		tween.from = from;
