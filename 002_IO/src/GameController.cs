@@ -56,6 +56,18 @@ public class GameController : MonoBehaviour
 		GarageController.selectedCarIndex = car;
 		playerObj = CreationHelper.Spawn<PlayerCarControl>("Race/" + CarsData.instance.cars[car].name, new Vector3(0f, 0f, tracks[tracks.Length - 1].Center()));
 		CarInfo info = CarsData.carsInfo[car];
+		// Garage upgrades: the gears' speeds scale with the speed level, the brake with the braking level.
+		float speedMod = TSVManager.instance.GetCarSpeedMod(car, info.speed);
+		playerObj.gears = System.Array.ConvertAll(playerObj.gears, gear => gear.Duplicate());
+		foreach (PlayerCarControl.Gear gear in playerObj.gears)
+		{
+			gear.minVel *= speedMod;
+			gear.maxVel *= speedMod;
+		}
+		playerObj.currentSpeed = playerObj.gears[0].minVel;
+		playerObj.maxSpeed = playerObj.gears[playerObj.gears.Length - 1].maxVel;
+		playerObj.brakeController = playerObj.brakeController.Duplicate();
+		playerObj.brakeController.maxVel = TSVManager.instance.GetBrakeVelocityMax(car) * TSVManager.instance.GetCarBrakingMod(car, info.brake);
 		playerObj.bodyRenderer.material.color = CarsData.instance.cars[car].paintColors[info.color];
 		playerObj.ChangeDecal(info.decal, info.decalColor);
 		turnButtons.SetActive(!playerObj.tiltSteering);

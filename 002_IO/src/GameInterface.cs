@@ -147,9 +147,6 @@ public class GameInterface : MonoBehaviour
 		}
 		SwrveUserProperties.UpdateUser();
 
-		// The Loader makes the leaderboard manager; a race scene loaded on its own has none.
-		if (GPSManager.instance == null)
-			return;
 		if (Global.playModeType == Global.PlayModeType.one_line)
 			GPSManager.instance.SetLeaderboard(GPSManager.LeaderboardType.OneWay, score);
 		else if (Global.playModeType == Global.PlayModeType.two_line)
@@ -210,6 +207,7 @@ public class GameInterface : MonoBehaviour
 
 	void Menu()
 	{
+		Global.showInGameAd = true;
 		Application.LoadLevel("MainMenu");
 	}
 

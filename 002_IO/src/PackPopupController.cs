@@ -33,6 +33,7 @@ public class PackPopupController : MonoBehaviour {
 			_DoubleCash.SetActive(StarterPack.CurrentPack.DoubleCash != 0);
 			_Speeding.SetActive(StarterPack.CurrentPack.SpeedingBonus > 0f);
 			_NearMiss.SetActive(StarterPack.CurrentPack.NearMissBonus > 0f);
+			_WrongWay.SetActive(StarterPack.CurrentPack.WrongWayBonus > 0f);
 		}
 	}
 

@@ -80,6 +80,7 @@ public class StarterPack : MonoBehaviour
         _CarImage.sprite = CarsData.instance.cars[pack.CarOrder].carSprite;
         _NearMissBonus.SetActive( pack.NearMissBonus > 0 );
         _SpeedingBonus.SetActive( pack.SpeedingBonus > 0 );
+        _WrongWayBonus.SetActive( pack.WrongWayBonus > 0 );
         _ExtraLife.SetActive( pack.ExtraLife > 0 );
         _LivesAmount.text = pack.ExtraLife.ToString();
         _NoAds.SetActive( pack.NoAds > 0 );

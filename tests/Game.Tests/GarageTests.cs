@@ -126,6 +126,17 @@ public class GarageTests : GameTest
 	}
 
 	[Fact]
+	public void AnOwnedDecalStaysChosenOnLeavingThePanel()
+	{
+		PlayerPrefs.SetString("car_Compact_decals", "111");
+		OpenGarage();
+		Tap("TabDecals");
+		Tap("ButtonNextDecal");
+		Tap("TabUpgrade");
+		Assert.Equal(1, Pref("Compact", "decal"));
+	}
+
+	[Fact]
 	public void DecalAndPaintAreBoughtTogetherForTheirSummedPrice()
 	{
 		OpenGarage(2000);
@@ -274,6 +285,7 @@ public class GarageTests : GameTest
 		Assert.Equal("5000", Text("OfferCashAmount").text);
 		Assert.StartsWith("47:59:", Text("OfferTimer").text);
 		Assert.False(Shown("OfferDoubleCash"));
+		Assert.False(Shown("OfferWrongWayBonus"));
 
 		Tap("ButtonSpecialOffer");
 		Assert.Equal("BUY $1.99", Text("PackPrice").text);

@@ -148,10 +148,14 @@ public class RaceEndTests : GameTest
 		Assert.Null(Host.Commands.Find("PausePane"));
 		Assert.Equal(1f, Time.timeScale);
 		Tap("PauseButton");
+		// Enough games for the in-game interstitial, which the menu shows on the way back.
+		typeof(MenuController).GetField("firstTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		MIVEFEN.MoPubLib.AdManagerBase<AdManager>.gameCount = 3;
 		Tap("Quit");
 		StandIn.Run(1f);
 		Assert.Equal("MainMenu", StandIn.LoadedScene);
 		Assert.True(PlayerPrefs.GetInt("s_RacesQuitTotal") > 0);
+		Assert.Contains("interstitial:ingame", AdsStandIn.Shown);
 	}
 
 	[Fact]

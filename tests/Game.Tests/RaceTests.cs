@@ -233,4 +233,20 @@ public class RaceTests : GameTest
 		Assert.Equal(2, ahead.track);
 		Assert.Equal(GameController.instance.tracks[2].Center(), ahead.transform.position.z, 3);
 	}
+
+	[Fact]
+	public void GarageUpgradesRaiseTheTopSpeedAndTheBrake()
+	{
+		PlayerCarControl plain = Race(Global.PlayModeType.one_line);
+		float top = plain.gears[plain.gears.Length - 1].maxVel;
+		float brake = plain.brakeController.maxVel;
+		PlayerPrefs.SetInt("car_Compact_speed", 3);
+		PlayerPrefs.SetInt("car_Compact_brake", 3);
+		CarsData.carsInfo = null;
+		Global.loaderDone = false;
+		PlayerCarControl upgraded = Race(Global.PlayModeType.one_line);
+		Assert.Equal(top * 1.15f, upgraded.gears[upgraded.gears.Length - 1].maxVel, 2);
+		Assert.Equal(top * 1.15f, upgraded.maxSpeed, 2);
+		Assert.Equal(brake * 1.3f, upgraded.brakeController.maxVel, 2);
+	}
 }
