@@ -3,19 +3,21 @@ using UnityEngine;
 namespace Host
 {
 	/// <summary>
-	/// The main pane's daily race, the options pane and the race choice panes (mode, free ride, map).
+	/// The daily race, the options pane and the race choice panes (mode, free ride, map).
 	/// </summary>
 	public static partial class Scenes
 	{
 		/// <summary>
-		/// The daily race button: its label is DailyQuest's PLAY or countdown text.
+		/// The main pane's daily race button opens the map pane, which holds the daily race card: its
+		/// button's label is DailyQuest's PLAY or countdown text.
 		/// </summary>
 		private static void MainPane(MenuController menu)
 		{
-			GameObject daily = Build.Obj("DailyRace", menu.paneMainMenu.transform);
+			Build.Button("ButtonDailyQuest", menu.paneMainMenu.transform, -300f, -150f, menu.gameObject, "OpenDailyQuest", "DAILY RACE", 240f, 60f);
+			GameObject daily = Build.Obj("DailyRace", menu.paneSceneSelect.transform);
 			DailyQuest quest = daily.AddComponent<DailyQuest>();
-			Build.Text("DailyRaceTitle", daily.transform, -300f, -100f, "DAILY RACE");
-			quest.DailyCountdown = Build.Button("ButtonDailyRace", daily.transform, -300f, -150f, daily, "PlayDailyQuest", "PLAY", 240f, 60f).GetComponentsInChildren<TextMesh>(true)[0];
+			Build.Text("DailyRaceTitle", daily.transform, 0f, -170f, "DAILY RACE");
+			quest.DailyCountdown = Build.Button("ButtonDailyRace", daily.transform, 0f, -230f, daily, "PlayDailyQuest", "PLAY", 240f, 60f).GetComponentsInChildren<TextMesh>(true)[0];
 			menu.dailyQuestTime = quest.DailyCountdown;
 		}
 

@@ -52,6 +52,7 @@ public class MenuRulesTests : GameTest
 	{
 		PlayerPrefs.SetString("lockTime", DateTime.Now.AddMinutes(minutesLeft).ToString());
 		MenuTests.OpenMenu();
+		Tap("ButtonDailyQuest");
 		string text = Host.Commands.Find("ButtonDailyRace").GetComponentInChildren<TextMesh>().text;
 		Assert.Equal(playable ? "PLAY" : "01:59", text.Substring(0, playable ? 4 : 5));
 		Tap("ButtonDailyRace");

@@ -62,6 +62,10 @@ public class MenuTests : GameTest
 		Escape();
 		Assert.True(Shown("PaneMainMenu"));
 		Assert.Equal(-51f, BoardY());
+		Tap("ButtonDailyQuest");
+		Assert.True(Shown("PaneSceneSelect"));
+		Escape();
+		Assert.True(Shown("PaneMainMenu"));
 
 		Tap("ButtonPlay");
 		Assert.True(Shown("PaneLoader"));
@@ -148,6 +152,7 @@ public class MenuTests : GameTest
 	public void DailyRaceLocksUntilMidnightRemindsAtNineAndStartsOnAnUnlockedMap()
 	{
 		OpenMenu();
+		Tap("ButtonDailyQuest");
 		Assert.Equal("PLAY", Host.Commands.Find("ButtonDailyRace").GetComponentInChildren<TextMesh>().text);
 		Tap("ButtonDailyRace");
 		Assert.True(StandIn.RunUntil(() => StandIn.LoadedScene == "loader_scene", 2f));
