@@ -4,7 +4,8 @@ using Unibill;
 using UnityEngine;
 
 /// <summary>
-/// Keeps the cash balance in PlayerPrefs and sells the store's cash packs through Unibill.
+/// Keeps the cash balance in PlayerPrefs and sells the store's cash packs through Unibill. Each
+/// change of the balance updates the analytics' "can afford the next car".
 /// </summary>
 public class ShopManager
 {
@@ -48,6 +49,7 @@ public class ShopManager
 	{
 		PlayerPrefs.SetInt("money", (int)GetMoney() + amount);
 		PlayerPrefs.Save();
+		SwrveUserProperties.UpdateAffordNextCar();
 	}
 
 	/// <summary>
@@ -61,6 +63,7 @@ public class ShopManager
 		}
 		PlayerPrefs.SetInt("money", (int)(GetMoney() - amount));
 		PlayerPrefs.Save();
+		SwrveUserProperties.UpdateAffordNextCar();
 		return true;
 	}
 

@@ -75,6 +75,7 @@ public class AdsAnalyticsTests : GameTest
 		StandIn.Run(3.5f);
 		Tap("ButtonClaim");
 		Assert.Contains(SwrveSDK.Records, r => r.Name == "daily_reward.claim" && r.Payload["day"] == "1");
+		Assert.Equal("3900", SwrveSDK.Records.Last(r => r.Payload.ContainsKey("missing_X_soft_for_next_car")).Payload["missing_X_soft_for_next_car"]);
 
 		StandIn.Pause(true);
 		Assert.Equal("1100", SwrveSDK.Records.Last(r => r.Kind == "user").Payload["monetization_soft_balance"]);
