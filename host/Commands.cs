@@ -39,14 +39,14 @@ namespace Host
 			Hold(name, 0f);
 		}
 
+		/// <summary>
+		/// The finger stays down for at least one more frame, as a player's tap does.
+		/// </summary>
 		public static void Hold(string name, float seconds)
 		{
 			StandIn.Touch(0, PointOf(name));
 			StandIn.Step();
-			if (seconds > 0f)
-			{
-				StandIn.Run(seconds);
-			}
+			StandIn.Run(seconds);
 			StandIn.Release(0);
 			StandIn.Step();
 		}

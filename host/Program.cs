@@ -23,7 +23,7 @@ namespace Host
 			{
 				try
 				{
-					if (!Commands.Run(line))
+					if (!Commands.Run(line) || StandIn.QuitRequested)
 					{
 						break;
 					}

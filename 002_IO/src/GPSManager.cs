@@ -221,6 +221,8 @@ public class GPSManager : MonoBehaviour
 
             _IsUpdatingLeaderboard = false;
 
+            CancelInvoke("LeaderboardTimeout");
+
             return;
         }
 

@@ -21,8 +21,6 @@ public class ShopManager
 		cash_huge
 	}
 
-	private static readonly int[] rewards = { 5000, 20000, 40000, 100000 };
-
 	private static ShopManager _instance;
 	public static ShopManager instance
 	{
@@ -77,9 +75,12 @@ public class ShopManager
 		return GetPrice(type.ToString());
 	}
 
+	/// <summary>
+	/// Cash a pack gives, from the TSV settings (Reward_cash_small and so on).
+	/// </summary>
 	public int GetReward(PurchaseType type)
 	{
-		return rewards[(int)type];
+		return TSVManager.instance.GetInt("Reward_" + type);
 	}
 
 	/// <summary>

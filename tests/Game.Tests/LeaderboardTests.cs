@@ -130,6 +130,15 @@ public class LeaderboardTests : GameTest
 	}
 
 	[Fact]
+	public void EmptyBoardAnsweredInTimeShowsNoTimeout()
+	{
+		OpenMenu();
+		StandIn.Run(10f);
+		Assert.False(Shown("TimeoutText"));
+		Assert.Equal("NONE", Row(1, "name_txt").GetComponent<TextMesh>().text);
+	}
+
+	[Fact]
 	public void UnansweredRequestTimesOutAndRetryLoadsTheBoard()
 	{
 		PlayGamesPlatform.AddRow(TwoWay, "ann", "Ann", 300);
