@@ -50,6 +50,36 @@ public abstract class GameTest
 		Assert.True(StandIn.RunUntil(() => Global.loaderDone, 30f));
 	}
 
+	/// <summary>
+	/// Boots with the daily bonus claimed today and the sign-in prompt answered, so the main menu and
+	/// its boards are up.
+	/// </summary>
+	internal static void OpenMenu()
+	{
+		PlayerPrefs.SetString("dailyLastDate", System.DateTime.Now.ToString());
+		PlayerPrefs.SetInt("gpsLogin", 1);
+		Boot();
+		StandIn.Run(5f);
+	}
+
+	/// <summary>
+	/// Boots, then the race scene as StartGame leaves it: mode chosen, spawn table and traffic density
+	/// built (traffic 0: none of its own), then one frame.
+	/// </summary>
+	protected static PlayerCarControl Race(Global.PlayModeType mode, float traffic = 0f)
+	{
+		Global.loaderDone = false;
+		Boot();
+		Global.playModeType = mode;
+		Global.sceneToLoad = "Hawaii_Final";
+		PlayerPrefs.SetFloat("traffic", traffic);
+		TSVManager.instance.CreateSpawnCarsTable();
+		TSVManager.instance.CreateDifficultyData();
+		StandIn.LoadScene("Hawaii_Final");
+		StandIn.Step();
+		return GameController.instance.playerObj;
+	}
+
 	protected static void Tap(string name)
 	{
 		Host.Commands.Tap(name);

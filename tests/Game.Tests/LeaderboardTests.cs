@@ -8,17 +8,6 @@ public class LeaderboardTests : GameTest
 {
 	const string TwoWay = "LEADERBOARD_ID_TWO_WAY";
 
-	/// <summary>
-	/// Starts with the daily bonus already claimed today, so the main menu and its boards open.
-	/// </summary>
-	static void OpenMenu()
-	{
-		PlayerPrefs.SetString("dailyLastDate", DateTime.Now.ToString());
-		PlayerPrefs.SetInt("gpsLogin", 1);
-		Boot();
-		StandIn.Run(5f);
-	}
-
 	static Transform Row(int i, string child)
 	{
 		return Host.Commands.Find("Row" + i).transform.FindChild(child);

@@ -51,7 +51,7 @@ public class MenuRulesTests : GameTest
 	public void DailyRaceCountsDownToTheStoredLockTimeAndPlaysOnlyOnceUnlocked(int minutesLeft, bool playable)
 	{
 		PlayerPrefs.SetString("lockTime", DateTime.Now.AddMinutes(minutesLeft).ToString());
-		MenuTests.OpenMenu();
+		OpenMenu();
 		Tap("ButtonDailyQuest");
 		string text = Host.Commands.Find("ButtonDailyRace").GetComponentInChildren<TextMesh>().text;
 		Assert.Equal(playable ? "PLAY" : "01:59", text.Substring(0, playable ? 4 : 5));
@@ -65,7 +65,7 @@ public class MenuRulesTests : GameTest
 	[InlineData(350f, 2, 4, 200f)]
 	public void GraphicsSnapsToThreeStops(float drag, int stored, int quality, float x)
 	{
-		MenuTests.OpenMenu();
+		OpenMenu();
 		Tap("ButtonOptions");
 		StandIn.Step();
 		Host.Commands.Drag("GraphicsButton", drag, 0f);
@@ -77,7 +77,7 @@ public class MenuRulesTests : GameTest
 	[Fact]
 	public void TwitterPaysOnceOnReturnAndStaysHidden()
 	{
-		MenuTests.OpenMenu();
+		OpenMenu();
 		StandIn.Pause(true);
 		StandIn.Pause(false);
 		Assert.Equal("1000", Text("MoneyText").text);
@@ -93,7 +93,7 @@ public class MenuRulesTests : GameTest
 		Assert.False(MenuTests.Shown("ButtonTwitter"));
 
 		MenuTests.Restart();
-		MenuTests.OpenMenu();
+		OpenMenu();
 		Assert.False(MenuTests.Shown("ButtonTwitter"));
 	}
 
@@ -103,7 +103,7 @@ public class MenuRulesTests : GameTest
 	public void SnowMapStartsOnlyOnceUnlocked(int unlocked, bool starts)
 	{
 		PlayerPrefs.SetInt("snow", unlocked);
-		MenuTests.OpenMenu();
+		OpenMenu();
 		MenuTests.OpenModeSelect();
 		Tap("ButtonOneWay");
 		Assert.Equal(!starts, MenuTests.Shown("SnowLocked"));

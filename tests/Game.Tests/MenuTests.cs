@@ -7,17 +7,6 @@ using Xunit;
 
 public class MenuTests : GameTest
 {
-	/// <summary>
-	/// Starts with today's daily bonus claimed and the sign-in question answered: the main menu opens.
-	/// </summary>
-	internal static void OpenMenu()
-	{
-		PlayerPrefs.SetString("dailyLastDate", DateTime.Now.ToString());
-		PlayerPrefs.SetInt("gpsLogin", 1);
-		Boot();
-		StandIn.Run(4f);
-	}
-
 	internal static bool Shown(string name)
 	{
 		return Host.Commands.Find(name) != null;

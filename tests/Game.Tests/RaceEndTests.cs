@@ -8,23 +8,6 @@ using Xunit;
 public class RaceEndTests : GameTest
 {
 	/// <summary>
-	/// Boots, then the race scene as StartGame leaves it (no traffic of its own), one frame run.
-	/// </summary>
-	private static PlayerCarControl Race(Global.PlayModeType mode)
-	{
-		Global.loaderDone = false;
-		Boot();
-		Global.playModeType = mode;
-		Global.sceneToLoad = "Hawaii_Final";
-		PlayerPrefs.SetFloat("traffic", 0f);
-		TSVManager.instance.CreateSpawnCarsTable();
-		TSVManager.instance.CreateDifficultyData();
-		StandIn.LoadScene("Hawaii_Final");
-		StandIn.Step();
-		return GameController.instance.playerObj;
-	}
-
-	/// <summary>
 	/// Runs into a slow car ahead in the player's lane; the revive window opens a second later.
 	/// </summary>
 	private static void Wreck()

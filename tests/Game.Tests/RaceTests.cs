@@ -5,22 +5,6 @@ using Xunit;
 public class RaceTests : GameTest
 {
 	/// <summary>
-	/// After the boot, the race scene as StartGame leaves it: mode chosen, spawn table and traffic
-	/// density built (traffic 0: none of its own), then one frame.
-	/// </summary>
-	private static PlayerCarControl Race(Global.PlayModeType mode, float traffic = 0f)
-	{
-		Boot();
-		Global.playModeType = mode;
-		PlayerPrefs.SetFloat("traffic", traffic);
-		TSVManager.instance.CreateSpawnCarsTable();
-		TSVManager.instance.CreateDifficultyData();
-		StandIn.LoadScene("Hawaii_Final");
-		StandIn.Step();
-		return GameController.instance.playerObj;
-	}
-
-	/// <summary>
 	/// A traffic car from the spawn path, its centre ahead of the player's along the road.
 	/// </summary>
 	private static TrafficCar Traffic(float ahead, int lane, float speed, bool backward = false)
@@ -243,7 +227,6 @@ public class RaceTests : GameTest
 		PlayerPrefs.SetInt("car_Compact_speed", 3);
 		PlayerPrefs.SetInt("car_Compact_brake", 3);
 		CarsData.carsInfo = null;
-		Global.loaderDone = false;
 		PlayerCarControl upgraded = Race(Global.PlayModeType.one_line);
 		Assert.Equal(top * 1.15f, upgraded.gears[upgraded.gears.Length - 1].maxVel, 2);
 		Assert.Equal(top * 1.15f, upgraded.maxSpeed, 2);
