@@ -64,7 +64,6 @@ namespace Host
 				RaceChoiceButton map = Choose("Button" + maps[i], menu.paneSceneSelect.transform, -450f + i * 300f, maps[i].ToUpper(), "StartGame");
 				map.setsScene = true;
 				map.scene = (Global.SceneType)i;
-				map.lockObject = Build.Text(maps[i] + "Locked", map.transform, 0f, -50f, "LOCKED").gameObject;
 			}
 		}
 

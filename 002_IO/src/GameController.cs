@@ -51,7 +51,12 @@ public class GameController : MonoBehaviour
 			// Two-way traffic: the left half of the road is oncoming.
 			tracks[i].backward = Global.playModeType == Global.PlayModeType.two_line && i < tracks.Length / 2;
 		}
+		// The garage stores every car looked at; only an owned one is raced, else the highest owned.
 		int car = PlayerPrefs.GetInt("car", 0);
+		if (!CarsData.carsInfo[car].available)
+		{
+			car = CarsData.HighestUnlocked;
+		}
 		PlayerCarControl.carID = car;
 		GarageController.selectedCarIndex = car;
 		playerObj = CreationHelper.Spawn<PlayerCarControl>("Race/" + CarsData.instance.cars[car].name, new Vector3(0f, 0f, tracks[tracks.Length - 1].Center()));

@@ -317,6 +317,7 @@ public class MenuController : MonoBehaviour
 	public void OpenGarageAfterLoading()
 	{
 		paneMainMenu.SetActive(false);
+		LeaderboardUI.instance.SlideOut(0);
 		paneGarage.SetActive(true);
 		paneCurrent = paneGarage;
 		paneLoader.SetActive(false);

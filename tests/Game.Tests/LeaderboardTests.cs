@@ -13,7 +13,7 @@ public class LeaderboardTests : GameTest
 		return Host.Commands.Find("Row" + i).transform.FindChild(child);
 	}
 
-	static string Rows(string child)
+	internal static string Rows(string child)
 	{
 		return string.Join(",", Enumerable.Range(1, 9).Select(i => Row(i, child).GetComponent<TextMesh>().text));
 	}

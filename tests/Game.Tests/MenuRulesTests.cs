@@ -96,19 +96,4 @@ public class MenuRulesTests : GameTest
 		OpenMenu();
 		Assert.False(MenuTests.Shown("ButtonTwitter"));
 	}
-
-	[Theory]
-	[InlineData(0, false)]
-	[InlineData(1, true)]
-	public void SnowMapStartsOnlyOnceUnlocked(int unlocked, bool starts)
-	{
-		PlayerPrefs.SetInt("snow", unlocked);
-		OpenMenu();
-		MenuTests.OpenModeSelect();
-		Tap("ButtonOneWay");
-		Assert.Equal(!starts, MenuTests.Shown("SnowLocked"));
-		Tap("ButtonSnow");
-		Assert.Equal(starts, StandIn.RunUntil(() => StandIn.LoadedScene == "loader_scene", 1f));
-		Assert.Equal(starts, Global.sceneType == Global.SceneType.snow);
-	}
 }

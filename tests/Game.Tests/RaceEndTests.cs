@@ -214,6 +214,42 @@ public class RaceEndTests : GameTest
 		}
 	}
 
+	/// <summary>
+	/// ONE WAY and SUBURBS from the mode choice, the race ends on its time with that score, up to the result buttons.
+	/// </summary>
+	private static void OneWayRaceFromTheMenu(float score)
+	{
+		Tap("ButtonOneWay");
+		Tap("ButtonSuburbs");
+		Assert.True(StandIn.RunUntil(() => GameController.instance != null, 3f));
+		GameController.instance.score = score;
+		EndRace();
+		Assert.True(StandIn.RunUntil(() => Host.Commands.Find("Garage") != null, 15f));
+	}
+
+	[Fact]
+	public void MenuAfterARaceShowsTheReportedScoreAndGarageThenPlayOpensTheModeChoice()
+	{
+		PlayGamesPlatform.AddRow("LEADERBOARD_ID_ONE_WAY", "ann", "Ann", 300);
+		OpenMenu();
+		Host.Commands.Drag("LeaderboardRows", -200f, 0f);
+		StandIn.Run(1f);
+		Assert.StartsWith("ANN - 300,NONE", LeaderboardTests.Rows("name_txt"));
+
+		MenuTests.OpenModeSelect();
+		OneWayRaceFromTheMenu(600f);
+		Tap("Menu");
+		StandIn.Run(5f);
+		Assert.StartsWith("PLAYER - 600,ANN - 300,NONE", LeaderboardTests.Rows("name_txt"));
+
+		MenuTests.OpenModeSelect();
+		OneWayRaceFromTheMenu(100f);
+		Tap("Garage");
+		StandIn.Run(1f);
+		Tap("ButtonGaragePlay");
+		Assert.NotNull(Host.Commands.Find("ButtonOneWay"));
+	}
+
 	[Fact]
 	public void DailyRaceResultsCreditTheCollectedCash()
 	{

@@ -40,6 +40,36 @@ public class RaceTests : GameTest
 	}
 
 	[Fact]
+	public void EveryMapCanBeRacedAndALockedCarLookedAtIsNotRaced()
+	{
+		OpenMenu();
+		MenuTests.OpenModeSelect();
+		Tap("ButtonTwoWay");
+		Tap("ButtonSnow");
+		Assert.True(StandIn.RunUntil(() => StandIn.LoadedScene == "Snow_bis", 3f));
+
+		MenuTests.Restart();
+		OpenMenu();
+		MenuTests.OpenModeSelect();
+		Tap("ButtonFreeRide");
+		Tap("ButtonFreeRideGo");
+		Tap("ButtonNightCity");
+		Assert.True(StandIn.RunUntil(() => StandIn.LoadedScene == "Hawaii_night", 3f));
+
+		MenuTests.Restart();
+		OpenMenu();
+		Tap("ButtonPlay");
+		StandIn.Run(1.5f);
+		Tap("ButtonNextCar");
+		Tap("ButtonBack");
+		Tap("ButtonDailyQuest");
+		Tap("ButtonDailyRace");
+		Assert.True(StandIn.RunUntil(() => GameController.instance != null, 3f));
+		Assert.Equal(1, PlayerPrefs.GetInt("car"));
+		Assert.Equal("Compact", GameController.instance.playerObj.carName);
+	}
+
+	[Fact]
 	public void GasPedalClimbsThroughTheGearsAndBrakeSlowsDown()
 	{
 		PlayerCarControl car = Race(Global.PlayModeType.one_line);
@@ -209,6 +239,7 @@ public class RaceTests : GameTest
 	public void PoliceHornMovesTheCarAheadAside()
 	{
 		PlayerPrefs.SetInt("car", 4);
+		PlayerPrefs.SetInt("car_Police_available", 1);
 		PlayerCarControl car = Race(Global.PlayModeType.one_line);
 		TrafficCar ahead = Traffic(10f, 3, 60f);
 		StandIn.Touch(0, StandIn.ScreenPoint(Host.Commands.Find("Horn")));
