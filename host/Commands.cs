@@ -31,7 +31,17 @@ namespace Host
 			{
 				throw new ArgumentException("no active object " + name);
 			}
-			return StandIn.ScreenPoint(go);
+			Vector2 point = StandIn.ScreenPoint(go);
+			if (!OnScreen(point))
+			{
+				throw new ArgumentException("no object " + name + " on screen");
+			}
+			return point;
+		}
+
+		private static bool OnScreen(Vector2 point)
+		{
+			return point.x >= 0f && point.x <= Screen.width && point.y >= 0f && point.y <= Screen.height;
 		}
 
 		public static void Tap(string name)
@@ -86,9 +96,7 @@ namespace Host
 			foreach (GameObject go in StandIn.SceneObjects())
 			{
 				TextMesh text = go.GetComponent<TextMesh>();
-				Vector2 point = go.activeInHierarchy ? StandIn.ScreenPoint(go) : Vector2.zero;
-				bool onScreen = point.x >= 0f && point.x <= Screen.width && point.y >= 0f && point.y <= Screen.height;
-				if (go.activeInHierarchy && onScreen && text != null && !string.IsNullOrEmpty(text.text))
+				if (go.activeInHierarchy && OnScreen(StandIn.ScreenPoint(go)) && text != null && !string.IsNullOrEmpty(text.text))
 				{
 					string name = go.name == "Label" && go.transform.parent != null ? go.transform.parent.name : go.name;
 					screen.Append(name).Append(": ").Append(text.text.Replace("\n", " ")).Append('\n');

@@ -38,7 +38,7 @@ namespace Host
 			SpriteRenderer[] pages = new SpriteRenderer[CarsData.instance.cars.Length];
 			for (int i = 0; i < pages.Length; i++)
 			{
-				pages[i] = Build.Sprite("Page" + (i + 1), p, (i - pages.Length / 2) * 40f, -10f, 20f, 20f);
+				pages[i] = Build.Sprite("CarPage" + (i + 1), p, (i - pages.Length / 2) * 40f, -10f, 20f, 20f);
 			}
 			Set(g, "_Pages", pages);
 			Set(g, "_ActivePage", Blank());

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Host
@@ -9,10 +8,8 @@ namespace Host
 	/// </summary>
 	public static partial class Scenes
 	{
-		private static void Leaderboard(Transform menuRoot)
+		private static global::Button[] Leaderboard(Transform menuRoot)
 		{
-			Set(Build.Obj("AvatarsCache", null).AddComponent<AvatarsCache>(), "_Avatars", new List<Texture2D>());
-
 			GameObject panel = Build.Obj("Leaderboard", menuRoot, 380f, 800f, -1f);
 			LeaderboardUI board = panel.AddComponent<LeaderboardUI>();
 			GameObject container = Build.Box("LeaderboardRows", panel.transform, 0f, 0f, 480f, 560f);
@@ -30,11 +27,15 @@ namespace Host
 			Set(board, "_ActivePage", active);
 			Set(board, "_InactivePage", inactive);
 			string[] titles = { "TWO WAY", "ONE WAY", "DAILY RACE" };
+			string[] openers = { "OpenTwoWayLeaderboard", "OpenOneWayLeaderboard", "OpenTimeChallangeLeaderboard" };
 			SpriteRenderer[] pages = new SpriteRenderer[3];
 			GameObject[] tabs = new GameObject[3];
+			global::Button[] dots = new global::Button[3];
 			for (int i = 0; i < 3; i++)
 			{
-				pages[i] = Build.Sprite("Page" + i, panel.transform, -30f + i * 30f, -300f, 10f, 10f);
+				GameObject dot = Build.Button("Page" + i, panel.transform, -30f + i * 30f, -300f, null, openers[i], null, 24f, 24f);
+				pages[i] = Build.Add<SpriteRenderer>(dot);
+				dots[i] = dot.GetComponent<global::Button>();
 				tabs[i] = Build.Text("Tab" + i, panel.transform, 0f, 335f, titles[i]).gameObject;
 				tabs[i].SetActive(false);
 			}
@@ -55,8 +56,9 @@ namespace Host
 			spinner.loadingObject = Build.Sprite("Spinner", loader.transform, 0f, 0f, 60f, 60f).gameObject;
 			spinner.loadingText = Build.Text("LoaderText", loader.transform, 0f, -60f);
 			Set(board, "_Loader", loader);
-			GameObject blocker = Build.Box("LeaderboardBlocker", panel.transform, -380f, 51f, 1280f, 720f);
-			blocker.transform.localPosition = new Vector3(-380f, 51f, 0.2f);
+			// Behind the board's own boxes, over what lies under the slid-in board (never the main menu's buttons).
+			GameObject blocker = Build.Box("LeaderboardBlocker", panel.transform, 0f, -5f, 520f, 660f);
+			blocker.transform.localPosition = new Vector3(0f, -5f, 0.2f);
 			blocker.SetActive(false);
 			Set(board, "_Blocker", blocker);
 
@@ -68,10 +70,13 @@ namespace Host
 			Set(board, "_WeekSelector", Build.Sprite("WeekSelector", panel.transform, -100f, 300f, 180f, 40f).gameObject);
 			Set(board, "_ActiveWeekColor", Color.white);
 			Set(board, "_InactiveWeekColor", new Color(0.5f, 0.5f, 0.5f));
-			GameObject arrow = Build.Button("ButtonLeaderboardArrow", panel.transform, -270f, 0f, panel, "Show", null, 40f, 120f);
+			// A tab at the board's left edge that stays put: the slide (851) is longer than the screen is high.
+			GameObject arrow = Build.Button("ButtonLeaderboardArrow", menuRoot, 110f, 0f, panel, "Show", null, 40f, 120f);
+			arrow.transform.localPosition = new Vector3(110f, 0f, -1f);
 			Set(board, "_ShowHideArrow", Build.Add<SpriteRenderer>(arrow));
 
 			Set(board, "_PlayerProfile", Profile(menuRoot));
+			return dots;
 		}
 
 		/// <summary>

@@ -17,7 +17,10 @@ namespace Host
 			revive.transform.SetParent(root.transform, false);
 			GameInterface gi = root.AddComponent<GameInterface>();
 
-			GameObject hearts = Build.Obj("HeartBits", Build.Obj("Lives", root.transform, -600f, 320f).transform);
+			// Off until the lives modes switch it on (PlayerCarControl.Start).
+			GameObject lives = Build.Obj("Lives", root.transform, -600f, 320f);
+			lives.SetActive(false);
+			GameObject hearts = Build.Obj("HeartBits", lives.transform);
 			for (int i = 0; i < 5; i++)
 			{
 				Build.Sprite("Heart", hearts.transform, i * 50f, 0f, 40f, 40f).gameObject.AddComponent<HeartBit>();

@@ -124,7 +124,8 @@ namespace Host
 		{
 			BoxCollider box = car.AddComponent<BoxCollider>();
 			box.center = new Vector3(0f, 0.4f, 0f);
-			box.size = new Vector3(0.7f, 0.6f, length);
+			// Wider than half a lane, so a car on a lane line overlaps the cars in the lanes beside it.
+			box.size = new Vector3(0.9f, 0.6f, length);
 			return box;
 		}
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using GooglePlayGames;
 using UnityEngine;
 
@@ -58,7 +59,9 @@ namespace Host
 			Build.Text("PrivacyText", privacy.transform, 0f, 100f, "PRIVACY POLICY\nWE COLLECT ANONYMOUS USAGE DATA TO IMPROVE THE GAME");
 			Build.Add<MIVEFEN.Other.Info.PrivacyPolicyCloseButton>(Build.Box("PrivacyClose", privacy.transform, 0f, -60f, 240f, 70f, "ACCEPT"));
 			privacy.AddComponent<MIVEFEN.Other.Info.PrivacyPolicy>();
-			Build.Obj("GPSManager", null).AddComponent<GPSManager>();
+			GameObject gps = Build.Obj("GPSManager", null);
+			gps.AddComponent<GPSManager>();
+			Set(gps.AddComponent<AvatarsCache>(), "_Avatars", new List<Texture2D>());
 			Build.Obj("SwrveEventsHelper", null).AddComponent<SwrveEventsHelper>();
 		}
 

@@ -49,8 +49,8 @@ public class GarageTests : GameTest
 		Assert.True(Shown("Padlock"));
 		Assert.Equal("40000", Text("CarPrice").text);
 		Assert.Equal(230f / 250f, Host.Commands.Find("BarSpeed").GetComponent<StatisticBar>().fill.localScale.x, 3);
-		Sprite page1 = Host.Commands.Find("Page1").GetComponent<SpriteRenderer>().sprite;
-		Assert.NotEqual(page1, Host.Commands.Find("Page5").GetComponent<SpriteRenderer>().sprite);
+		Sprite page1 = Host.Commands.Find("CarPage1").GetComponent<SpriteRenderer>().sprite;
+		Assert.NotEqual(page1, Host.Commands.Find("CarPage5").GetComponent<SpriteRenderer>().sprite);
 		Assert.Equal(4, PlayerPrefs.GetInt("car"));
 
 		Tap("ButtonNextCar");
@@ -321,6 +321,7 @@ public class GarageTests : GameTest
 		PlayerPrefs.SetInt("car_Sedan_available", owned ? 1 : 0);
 		PlayerPrefs.SetInt("car_Sedan_totalLives", 3);
 		OpenGarage();
+		StandIn.Run(3f);
 		Tap("ButtonSpecialOffer");
 		Unibiller.SucceedNextPurchase();
 		Tap("ButtonPackBuy");

@@ -88,6 +88,47 @@ public class LeaderboardTests : GameTest
 	}
 
 	[Fact]
+	public void TapsLandOnlyOnScreenAndTheBoardsBlockerLeavesTheMainMenuFree()
+	{
+		OpenMenu();
+		Tap("ButtonPlay");
+		StandIn.Run(1.5f);
+		Assert.Throws<ArgumentException>(() => Host.Commands.Run("tap Row1"));
+		Assert.False(Shown("ProfileNickname"));
+
+		Tap("ButtonLeaderboardArrow");
+		StandIn.Run(1.5f);
+		Tap("ButtonLeaderboardArrow");
+		StandIn.Run(1.5f);
+		Tap("ButtonBack");
+		StandIn.Run(1.5f);
+		Tap("ButtonOptions");
+		Assert.True(Shown("PaneOptions"));
+	}
+
+	[Fact]
+	public void PageDotsOpenTheirModesBoardAndAvatarsOutliveARace()
+	{
+		PlayGamesPlatform.AddRow(TwoWay, "ann", "Ann", 300);
+		PlayGamesPlatform.AddRow("LEADERBOARD_ID_ONE_WAY", "bob", "Bob", 200);
+		OpenMenu();
+		MenuTests.OpenModeSelect();
+		Tap("ButtonOneWay");
+		Tap("ButtonSuburbs");
+		Assert.True(StandIn.RunUntil(() => GameController.instance != null, 3f));
+		Tap("PauseButton");
+		Tap("Quit");
+		StandIn.Run(5f);
+		Assert.StartsWith("ANN - 300,NONE", Rows("name_txt"));
+		Assert.NotNull(Row(1, "avatar_img").GetComponent<SpriteRenderer>().sprite);
+
+		Tap("Page1");
+		StandIn.Run(1f);
+		Assert.True(Shown("Tab1"));
+		Assert.StartsWith("BOB - 200,NONE", Rows("name_txt"));
+	}
+
+	[Fact]
 	public void SwipingPagesTheModesAndWrapsAround()
 	{
 		OpenMenu();
