@@ -37,6 +37,8 @@ namespace GooglePlayGames
 		static PlayGamesPlatform instance;
 		readonly LocalUser user = new LocalUser();
 
+		static bool Online { get { return Application.internetReachability != NetworkReachability.NotReachable; } }
+
 		public static PlayGamesPlatform Instance { get { return instance ?? (instance = new PlayGamesPlatform()); } }
 
 		public static PlayGamesPlatform Activate()
@@ -89,7 +91,7 @@ namespace GooglePlayGames
 		public void LoadScores(string leaderboardId, LeaderboardStart start, int rowCount, LeaderboardCollection collection,
 			LeaderboardTimeSpan timeSpan, Action<LeaderboardScoreData> callback)
 		{
-			if (!AnswerRequests)
+			if (!AnswerRequests || !Online)
 				return;
 			var data = new LeaderboardScoreData { PlayerScore = new Score(PlayerId, 0, -1) };
 			if (!user.authenticated)
@@ -113,7 +115,7 @@ namespace GooglePlayGames
 
 		public void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback)
 		{
-			if (!AnswerRequests)
+			if (!AnswerRequests || !Online)
 				return;
 			callback(userIDs.Select(id => (IUserProfile)new Profile(id, NameOf(id), new Texture2D(64, 64))).ToArray());
 		}
@@ -166,7 +168,7 @@ namespace GooglePlayGames
 
 			public void Authenticate(Action<bool> callback)
 			{
-				authenticated = SignInAllowed;
+				authenticated = SignInAllowed && Online;
 				if (authenticated && image == null)
 					image = new Texture2D(64, 64);
 				callback?.Invoke(authenticated);
