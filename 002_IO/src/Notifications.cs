@@ -28,6 +28,7 @@ public static class Notifications
 	{
 		RemoveNotification(id);
 		scheduled.Add(new Scheduled { id = id, when = when, text = text });
+		UnityEngine.Debug.Log("Notification " + id + " at " + when.ToString("yyyy-MM-dd HH:mm") + ": " + text);
 	}
 
 	public static void RemoveNotification(int id)

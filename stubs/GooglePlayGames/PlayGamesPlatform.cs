@@ -86,7 +86,7 @@ namespace GooglePlayGames
 			callback?.Invoke(true);
 		}
 
-		public void ShowAchievementsUI() { AchievementsUIShown++; }
+		public void ShowAchievementsUI() { AchievementsUIShown++; Debug.Log("PlayGames achievements UI"); }
 
 		public void LoadScores(string leaderboardId, LeaderboardStart start, int rowCount, LeaderboardCollection collection,
 			LeaderboardTimeSpan timeSpan, Action<LeaderboardScoreData> callback)

@@ -42,7 +42,7 @@ namespace UnityEngine
 		public static void LoadLevel(string name) { Engine.QueueLoad(name); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Engine.QueueLoad(name); }
 
-		public static void OpenURL(string url) { StandIn.OpenedUrls.Add(url); }
+		public static void OpenURL(string url) { StandIn.OpenedUrls.Add(url); Debug.Log("OpenURL " + url); }
 		public static void Quit() { StandIn.QuitRequested = true; }
 	}
 
@@ -66,7 +66,7 @@ namespace UnityEngine
 	{
 		internal static int level;
 
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { level = index; }
+		public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { level = index; Debug.Log("Quality level " + index); }
 		public static int GetQualityLevel() { return level; }
 	}
 
