@@ -9,8 +9,8 @@ using GooglePlayGames.BasicApi;
 namespace GooglePlayGames.BasicApi
 {
 	public enum LeaderboardStart { PlayerCentered, TopScores }
-	public enum LeaderboardCollection { Public, Social }
-	public enum LeaderboardTimeSpan { Daily, Weekly, AllTime }
+	public enum LeaderboardCollection { Public }
+	public enum LeaderboardTimeSpan { Weekly }
 
 	public class LeaderboardScoreData
 	{

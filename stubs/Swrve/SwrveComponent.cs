@@ -7,7 +7,7 @@ using Swrve.Messaging;
 
 namespace Swrve
 {
-	public enum Stack { US, EU }
+	public enum Stack { EU }
 
 	public interface ISwrvePushNotificationListener
 	{
@@ -46,7 +46,6 @@ public class SwrveComponent : MonoBehaviour
 
 	public SwrveConfig Config { get; } = new SwrveConfig();
 	public SwrveSDK SDK { get; } = new SwrveSDK();
-	public bool Initialised { get; private set; }
 
 	void Awake()
 	{
@@ -56,7 +55,6 @@ public class SwrveComponent : MonoBehaviour
 
 	public void Init(int appId, string apiKey)
 	{
-		Initialised = true;
 		SDK.Add("init", appId.ToString(CultureInfo.InvariantCulture), null);
 	}
 }

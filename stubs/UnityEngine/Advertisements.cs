@@ -3,8 +3,5 @@ namespace UnityEngine.Advertisements
 {
 	public enum ShowResult
 	{
-		Failed,
-		Skipped,
-		Finished
 	}
 }

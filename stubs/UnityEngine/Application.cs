@@ -6,20 +6,12 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
-		Android = 11,
-		LinuxPlayer = 13,
-		LinuxEditor = 16
+		Android = 11
 	}
 
 	public enum NetworkReachability
 	{
 		NotReachable = 0,
-		ReachableViaCarrierDataNetwork = 1,
 		ReachableViaLocalAreaNetwork = 2
 	}
 
@@ -36,7 +28,6 @@ namespace UnityEngine
 
 		public static RuntimePlatform platform { get { return platformValue; } }
 		public static NetworkReachability internetReachability { get { return reachability; } }
-		public static string loadedLevelName { get { return levelName; } }
 
 		// Both load at the start of the next frame.
 		public static void LoadLevel(string name) { Engine.QueueLoad(name); }
@@ -73,7 +64,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Write(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Write("Warning: " + message); }
 		public static void LogError(object message) { Write("Error: " + message); }
 
 		static void Write(string line)

@@ -24,7 +24,7 @@ namespace UnityEngine
 	// One running enumerator on its MonoBehaviour; Engine drives it.
 	public sealed class Coroutine : YieldInstruction
 	{
-		internal enum Wait { None, NextFrame, Seconds, EndOfFrame, Other }
+		internal enum Wait { NextFrame, Seconds, EndOfFrame, Other }
 
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;

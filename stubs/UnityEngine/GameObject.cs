@@ -13,10 +13,6 @@ namespace UnityEngine
 		bool active = true;
 		Transform tr;
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		// Created active, at the root of the current scene, with its Transform.
 		public GameObject(string name)
 		{
@@ -151,12 +147,6 @@ namespace UnityEngine
 					list.Add(go);
 			}
 			return list.ToArray();
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
 		}
 	}
 }

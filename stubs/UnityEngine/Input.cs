@@ -16,7 +16,6 @@ namespace UnityEngine
 	{
 		public int fingerId { get; internal set; }
 		public Vector2 position { get; internal set; }
-		public Vector2 deltaPosition { get; internal set; }
 		public TouchPhase phase { get; internal set; }
 	}
 
@@ -37,12 +36,9 @@ namespace UnityEngine
 		static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		static Vector3 mousePos;
 		static bool mouseHeld, mouseDown, mouseUp;
-		static Vector3 plainPos;
-		static bool plainSet, plainHeld, plainPrevHeld;
 		internal static Vector3 accel;
 
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
 
 		public static Vector3 mousePosition { get { return mousePos; } }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
@@ -51,7 +47,6 @@ namespace UnityEngine
 
 		public static int touchCount { get { return current.Length; } }
 		public static Touch[] touches { get { return (Touch[])current.Clone(); } }
-		public static Touch GetTouch(int index) { return current[index]; }
 		public static Vector3 acceleration { get { return accel; } }
 
 		internal static void SetTouch(int fingerId, Vector2 position)
@@ -75,13 +70,6 @@ namespace UnityEngine
 
 		internal static void PressKey(KeyCode key) { pendingKeys.Add(key); }
 
-		internal static void SetMouse(Vector3 position, bool buttonDown)
-		{
-			plainSet = true;
-			plainPos = position;
-			plainHeld = buttonDown;
-		}
-
 		// This frame's touch phases, key downs and mouse state (Unity's simulateMouseWithTouches).
 		internal static void BeginFrame()
 		{
@@ -99,7 +87,6 @@ namespace UnityEngine
 			{
 				Finger f = kv.Value;
 				TouchPhase phase;
-				Vector2 delta = Vector2.zero;
 				if (f.frames == 0)
 					phase = TouchPhase.Began;
 				else if (f.release)
@@ -108,15 +95,12 @@ namespace UnityEngine
 					f.ended = true;
 				}
 				else if (f.pos.x != f.lastPos.x || f.pos.y != f.lastPos.y)
-				{
 					phase = TouchPhase.Moved;
-					delta = f.pos - f.lastPos;
-				}
 				else
 					phase = TouchPhase.Stationary;
 				f.frames++;
 				f.lastPos = f.pos;
-				list.Add(new Touch { fingerId = kv.Key, position = f.pos, deltaPosition = delta, phase = phase });
+				list.Add(new Touch { fingerId = kv.Key, position = f.pos, phase = phase });
 			}
 			current = list.ToArray();
 
@@ -132,14 +116,7 @@ namespace UnityEngine
 				mouseHeld = !mouseUp;
 			}
 			else
-			{
-				if (plainSet)
-					mousePos = plainPos;
-				mouseDown = plainHeld && !plainPrevHeld;
-				mouseUp = !plainHeld && plainPrevHeld;
-				mouseHeld = plainHeld;
-				plainPrevHeld = plainHeld;
-			}
+				mouseHeld = mouseDown = mouseUp = false;
 		}
 
 		internal static void Reset()
@@ -150,8 +127,6 @@ namespace UnityEngine
 			keysDown = new HashSet<KeyCode>();
 			mousePos = Vector3.zero;
 			mouseHeld = mouseDown = mouseUp = false;
-			plainPos = Vector3.zero;
-			plainSet = plainHeld = plainPrevHeld = false;
 			accel = Vector3.zero;
 		}
 	}

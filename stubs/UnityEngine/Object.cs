@@ -58,11 +58,6 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original) { return Engine.Instantiate(original, false, Vector3.zero, Quaternion.identity); }
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Engine.Instantiate(original, true, position, rotation);
-		}
-
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			return (T)Engine.Instantiate(original, false, Vector3.zero, Quaternion.identity);
@@ -70,7 +65,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) { Engine.Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target) { Engine.DontDestroyOnLoad(target); }
 
 		public static T FindObjectOfType<T>() where T : Object

@@ -26,12 +26,6 @@ namespace UnityEngine
 			set { ext = value * 0.5f; }
 		}
 
-		public Vector3 extents
-		{
-			get { return ext; }
-			set { ext = value; }
-		}
-
 		public Vector3 min { get { return c - ext; } }
 		public Vector3 max { get { return c + ext; } }
 
@@ -46,8 +40,6 @@ namespace UnityEngine
 		{
 			return new Bounds((mn + mx) * 0.5f, mx - mn);
 		}
-
-		public override string ToString() { return "Center: " + c + ", Extents: " + ext; }
 	}
 
 	public class Collider : Component
@@ -110,16 +102,11 @@ namespace UnityEngine
 			this.origin = origin;
 			this.direction = direction.normalized;
 		}
-
-		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
 	}
 
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
-		public float distance { get; internal set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	public static class Physics
@@ -130,11 +117,6 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
 		{
 			return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-		{
-			return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
 		}
 
 		// Nearest enabled collider on an active scene object (triggers included, as Unity's default).
@@ -157,8 +139,6 @@ namespace UnityEngine
 					{
 						best = d;
 						hitInfo.collider = col;
-						hitInfo.distance = d;
-						hitInfo.point = ray.GetPoint(d);
 					}
 				}
 			}

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Quaternion (Unity's left-handed, ZXY Euler convention).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -102,11 +101,6 @@ namespace UnityEngine
 			Vector3 u = new Vector3(q.x, q.y, q.z);
 			Vector3 t = Vector3.Cross(u, v) * 2f;
 			return v + t * q.w + Vector3.Cross(u, t);
-		}
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
 		}
 	}
 }

@@ -27,13 +27,6 @@ namespace UnityEngine
 
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
-		public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
-		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color grey { get { return gray; } }
-		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
 		public override string ToString()
 		{
@@ -59,8 +52,6 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public virtual int width { get { return 0; } set { } }
-		public virtual int height { get { return 0; } set { } }
 	}
 
 	public class Texture2D : Texture
@@ -74,8 +65,8 @@ namespace UnityEngine
 			h = height;
 		}
 
-		public override int width { get { return w; } set { w = value; } }
-		public override int height { get { return h; } set { h = value; } }
+		public int width { get { return w; } set { w = value; } }
+		public int height { get { return h; } set { h = value; } }
 	}
 
 	public class Sprite : Object
@@ -99,17 +90,6 @@ namespace UnityEngine
 	{
 		Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-
-		public Material()
-		{
-		}
-
-		public Material(Material source)
-		{
-			name = source.name;
-			colors = new Dictionary<string, Color>(source.colors);
-			textures = new Dictionary<string, Texture>(source.textures);
-		}
 
 		public Color color
 		{
@@ -172,16 +152,6 @@ namespace UnityEngine
 			{
 				mat = value;
 				ownsMaterial = true;
-			}
-		}
-
-		public Material sharedMaterial
-		{
-			get { return mat; }
-			set
-			{
-				mat = value;
-				ownsMaterial = false;
 			}
 		}
 

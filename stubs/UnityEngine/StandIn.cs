@@ -46,14 +46,6 @@ namespace UnityEngine
 			Engine.prefabs[path] = BuildAsset(build);
 		}
 
-		public static GameObject Prefab(string path)
-		{
-			GameObject go;
-			if (!Engine.prefabs.TryGetValue(path, out go))
-				throw new KeyNotFoundException("No prefab registered at '" + path + "' (StandIn.RegisterPrefab).");
-			return go;
-		}
-
 		public static T BuildAsset<T>(Func<T> build) where T : Object
 		{
 			return Engine.Build(() =>
@@ -105,8 +97,6 @@ namespace UnityEngine
 		// GetKeyDown and GetKey are true during the next frame only.
 		public static void PressKey(KeyCode key) { Input.PressKey(key); }
 
-		public static void SetMouse(Vector3 position, bool buttonDown) { Input.SetMouse(position, buttonDown); }
-
 		public static Vector3 Acceleration
 		{
 			get { return Input.accel; }
@@ -119,18 +109,6 @@ namespace UnityEngine
 		{
 			get { return Screen.w; }
 			set { Screen.w = value; }
-		}
-
-		public static int ScreenHeight
-		{
-			get { return Screen.h; }
-			set { Screen.h = value; }
-		}
-
-		public static RuntimePlatform Platform
-		{
-			get { return Application.platformValue; }
-			set { Application.platformValue = value; }
 		}
 
 		public static NetworkReachability InternetReachability

@@ -8,9 +8,7 @@ namespace UnityEngine
 		internal static double realtime;
 		static float scale = 1f;
 
-		public static float time { get { return (float)now; } }
 		public static float deltaTime { get { return (float)Frame * scale; } }
-		public static float unscaledDeltaTime { get { return (float)Frame; } }
 		public static float realtimeSinceStartup { get { return (float)realtime; } }
 		public static int frameCount { get; internal set; }
 
