@@ -90,6 +90,7 @@ public class ShopManager
 	{
 		buying = type;
 		InitSwrveReportData(itemName, GetReward(type));
+		SwrveEventsHelper.Instance.UpdatePurchasePayload(string.Empty, itemName);
 		SwrveComponent.Instance.SDK.NamedEvent("shop.purchase_started", new Dictionary<string, string> { { "item", itemName }, { "source", source } });
 		Unibiller.onPurchaseCompleteEvent += CashBought;
 		Unibiller.onPurchaseFailed += CashBuyingFailed;
@@ -131,6 +132,7 @@ public class ShopManager
 	public void ReportPurchaseCompleteEvent(PurchaseEvent purchase)
 	{
 		SwrveComponent.Instance.SDK.Iap(1, reportItemName, (double)purchase.PurchasedItem.priceInLocalCurrency, "USD");
+		SwrveEventsHelper.Instance.SendPurchaseEvent("shop.purchase_complete", null);
 		if (reportValue > 0)
 		{
 			SwrveComponent.Instance.SDK.NamedEvent("shop.currency_given", new Dictionary<string, string> { { "item", reportItemName }, { "amount", reportValue.ToString() } });
@@ -141,7 +143,7 @@ public class ShopManager
 
 	public void ReportPurchaseFailed(PurchaseFailedEvent failure)
 	{
-		SwrveComponent.Instance.SDK.NamedEvent("shop.purchase_failed", new Dictionary<string, string> { { "item", reportItemName }, { "reason", failure.Reason } });
+		SwrveEventsHelper.Instance.SendPurchaseEvent("shop.purchase_failed", new Dictionary<string, string> { { "reason", failure.Reason } });
 		if (MenuController.instance != null)
 		{
 			MenuController.instance.ShowFailedPurchase();

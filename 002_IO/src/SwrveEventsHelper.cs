@@ -109,6 +109,22 @@ public class SwrveEventsHelper : MonoBehaviour
 		purchasePayload = new Dictionary<string, string> { { "purchase_id", purchaseId }, { "item", itemName } };
 	}
 
+	/// <summary>
+	/// A store purchase event with the id and item of the last UpdatePurchasePayload, plus its own values.
+	/// </summary>
+	public void SendPurchaseEvent(string name, Dictionary<string, string> values)
+	{
+		Dictionary<string, string> payload = new Dictionary<string, string>(purchasePayload);
+		if (values != null)
+		{
+			foreach (KeyValuePair<string, string> value in values)
+			{
+				payload[value.Key] = value.Value;
+			}
+		}
+		Send(name, payload);
+	}
+
 	public void SendReviveSessionEvent()
 	{
 		Send("revive.session", null);

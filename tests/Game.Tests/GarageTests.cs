@@ -262,6 +262,7 @@ public class GarageTests : GameTest
 		Assert.Equal(2, Pref("Compact", "totalLives"));
 		Assert.Equal("2", Text("ExtraLives").text);
 		Assert.Equal(new[] { "Health_1_1" }, Unibiller.Attempts);
+		Assert.Contains(SwrveSDK.Records, r => r.Name == "shop.purchase_complete" && r.Payload["purchase_id"] == "car0.life1");
 	}
 
 	[Fact]
@@ -274,6 +275,7 @@ public class GarageTests : GameTest
 		Assert.Equal("PURCHASE FAILED. PLEASE TRY AGAIN.", Text("PopupText").text);
 		Assert.Equal(0, Pref("Compact", "lives"));
 		Assert.Equal("1", Text("ExtraLives").text);
+		Assert.Contains(SwrveSDK.Records, r => r.Name == "shop.purchase_failed" && r.Payload["purchase_id"] == "car0.life1");
 	}
 
 	[Fact]
