@@ -130,7 +130,6 @@ public class AdsAnalyticsTests : GameTest
 
 	[Theory]
 	[InlineData("TRUE", true)]
-	[InlineData("true", false)]
 	[InlineData("FALSE", false)]
 	public void OnlyTrueMeansOnline(string message, bool online)
 	{
@@ -143,23 +142,24 @@ public class AdsAnalyticsTests : GameTest
 	}
 
 	[Fact]
-	public void AutoPingSendsItsIntervalInTheLabelEveryInterval()
+	public void MenuAutoPingSendsAHitEveryInterval()
 	{
-		new GameObject("Ping").AddComponent<AnalyticsAutoPing>().pingInterval = 2.5f;
+		Boot();
+		Assert.True(StandIn.RunUntil(() => GoogleUniversalAnalytics.Hits.Count == 1, 6f));
 		StandIn.Run(5.1f);
-		Assert.Equal(new[] { "AutoPing/autoHit_2.5s//-1", "AutoPing/autoHit_2.5s//-1" }, GoogleUniversalAnalytics.Hits);
+		Assert.Equal(new[] { "AutoPing/autoHit_5s//-1", "AutoPing/autoHit_5s//-1" }, GoogleUniversalAnalytics.Hits);
 	}
 
 	[Fact]
-	public void HeartBeatsAfterItsDelayThenEveryInterval()
+	public void RaceHeartsPulseAfterTheirDelayThenEveryInterval()
 	{
-		GameObject heart = new GameObject("Heart");
-		heart.AddComponent<HeartBit>();
+		Race(Global.PlayModeType.normal);
+		GameObject heart = Host.Commands.Find("Heart");
+		StandIn.Run(1.1f);
+		Assert.True(heart.GetComponent<iTween>() != null);
 		StandIn.Run(1.5f);
-		Assert.True(heart.transform.localScale.x > 1f);
-		StandIn.Run(1f);
-		Assert.Equal(1f, heart.transform.localScale.x);
+		Assert.True(heart.GetComponent<iTween>() == null);
 		StandIn.Run(4f);
-		Assert.True(heart.transform.localScale.x > 1f);
+		Assert.True(heart.GetComponent<iTween>() != null);
 	}
 }

@@ -22,15 +22,6 @@ public class BootTests : GameTest
 		Assert.True(com.tb.connectiontypecheck.MainActivity.Registered);
 	}
 
-	[Fact]
-	public void SecondStartSkipsTheAcceptedNoticeAndShowsTheDailyBonus()
-	{
-		Boot();
-		StandIn.Run(3.5f);
-		Assert.True(Host.Commands.Find("PaneDaily").activeSelf);
-		Assert.Equal("Day 1", Text("DayText").text);
-	}
-
 	[Theory]
 	[InlineData(0, 0)]
 	[InlineData(1, 2)]

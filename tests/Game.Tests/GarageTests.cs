@@ -90,6 +90,12 @@ public class GarageTests : GameTest
 		Assert.Equal(1, Pref("Compact", "color"));
 		Assert.Equal("1100", PlayerPrefs.GetString("car_Compact_colors"));
 		Assert.True(Shown("ButtonGaragePlay"));
+
+		Tap("Color3");
+		Tap("Color3");
+		Tap("ButtonBuyConfirm");
+		Assert.Equal("1110", PlayerPrefs.GetString("car_Compact_colors"));
+		Assert.Single(SwrveSDK.Records, r => r.Name == "first.cash_purchase.ingame");
 	}
 
 	[Fact]

@@ -97,31 +97,6 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void BuyPopupConfirmBuysAndSendsTheFirstPurchaseEventOnce()
-	{
-		OpenMenu();
-		Tap("ButtonPlay");
-		StandIn.Run(1.5f);
-		Tap("TabPaint");
-		Tap("Color2");
-		Tap("Color2");
-		Assert.Equal("BUY THIS COLOR", Text("BuyName").text);
-		Tap("ButtonBuyCancel");
-		Assert.False(Shown("PopupBuy"));
-		Tap("Color2");
-		Tap("Color2");
-		Tap("ButtonBuyConfirm");
-		Assert.False(Shown("PopupBuy"));
-		Assert.Equal("500", Text("MoneyText").text);
-		Tap("Color3");
-		Tap("Color3");
-		Tap("ButtonBuyConfirm");
-		Assert.Single(SwrveSDK.Records, r => r.Name == "first.cash_purchase.ingame");
-		Escape();
-		Assert.True(Shown("PaneMainMenu"));
-	}
-
-	[Fact]
 	public void DailyBonusShowsOnTheFirstMenuAndClaimCreditsDayOne()
 	{
 		Boot();

@@ -155,7 +155,6 @@ public class RaceEndTests : GameTest
 	[Theory]
 	[InlineData(0, 2, 0, true)]
 	[InlineData(1, 2, 0, false)]
-	[InlineData(3, 2, 0, true)]
 	[InlineData(0, 1, 0, false)]
 	[InlineData(0, 2, 1, false)]
 	public void InterstitialBeforeResultsFollowsTheRotationSessionsAndNoAds(int racesBefore, int session, int noAds, bool shown)

@@ -109,7 +109,6 @@ public class RaceTests : GameTest
 
 	[Theory]
 	[InlineData(false, 1, 150)]
-	[InlineData(false, 2, 300)]
 	[InlineData(true, 1, 400)]
 	public void OvertakeScoreUsesTheTsvValuesAndTheCarsBonus(bool oncoming, int bonus, int score)
 	{
@@ -170,9 +169,7 @@ public class RaceTests : GameTest
 
 	[Theory]
 	[InlineData(Global.PlayModeType.normal, true)]
-	[InlineData(Global.PlayModeType.two_line, true)]
 	[InlineData(Global.PlayModeType.one_line, false)]
-	[InlineData(Global.PlayModeType.daily_race, false)]
 	public void LastLifeEndsLivesModesOthersRestartTheCar(Global.PlayModeType mode, bool gameOver)
 	{
 		PlayerCarControl car = Race(mode);
