@@ -87,8 +87,16 @@ public class MenuController : MonoBehaviour
 				MIVEFEN.MoPubLib.AdManagerBase<AdManager>.ShowInGameInterstitial();
 				// Reset right after showing so the next interstitial needs a fresh run of games.
 				MIVEFEN.MoPubLib.AdManagerBase<AdManager>.ResetGameCounter();
-				// Main menu opens three seconds later, leaving the interstitial on screen first.
-				Invoke("OpenMainMenu", 3);
+				// Main menu opens three seconds later, leaving the interstitial on screen first; a garage
+				// or shop asked for by the previous scene opens below over a main menu opened at once.
+				if (Global.garageFirst || Global.shopFirst)
+				{
+					OpenMainMenu();
+				}
+				else
+				{
+					Invoke("OpenMainMenu", 3);
+				}
 			}
 			else 
 			{

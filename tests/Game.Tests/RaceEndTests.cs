@@ -142,6 +142,22 @@ public class RaceEndTests : GameTest
 	}
 
 	[Fact]
+	public void ResultsShopWithTheInGameInterstitialDueOpensTheShopNotTheMenu()
+	{
+		Race(Global.PlayModeType.one_line);
+		EndRace();
+		Assert.True(StandIn.RunUntil(() => Host.Commands.Find("Shop") != null, 15f));
+		typeof(MenuController).GetField("firstTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		MIVEFEN.MoPubLib.AdManagerBase<AdManager>.gameCount = 3;
+		AdsStandIn.Shown.Clear();
+		Tap("Shop");
+		StandIn.Run(4f);
+		Assert.Contains("interstitial:ingame", AdsStandIn.Shown);
+		Assert.NotNull(Host.Commands.Find("PaneShop"));
+		Assert.Null(Host.Commands.Find("PaneMainMenu"));
+	}
+
+	[Fact]
 	public void WithoutAVideoTheWreckGoesStraightToResults()
 	{
 		Race(Global.PlayModeType.two_line);
