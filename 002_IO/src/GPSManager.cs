@@ -421,6 +421,8 @@ public class GPSManager : MonoBehaviour
         {
             SaveLeaderboards();
         });
+        // The next board asks for the standings with this score, not the session's cache.
+        ResetCache();
     }
 
     public void UpdateBestOfWeek()

@@ -153,9 +153,6 @@ public class GameInterface : MonoBehaviour
 			GPSManager.instance.SetLeaderboard(GPSManager.LeaderboardType.TwoWay, score);
 		else if (Global.playModeType == Global.PlayModeType.daily_race)
 			GPSManager.instance.SetLeaderboard(GPSManager.LeaderboardType.Time, score);
-		// The menu's board then asks for the standings with this score, not the session's cache.
-		if (Global.playModeType != Global.PlayModeType.normal)
-			GPSManager.instance.ResetCache();
 
 		// Each name states its thresholds: Speed120, Overtakes20, Points55, Overtakes15Speed130.
 		foreach (GPSManager.AchievmentType type in Enum.GetValues(typeof(GPSManager.AchievmentType)))

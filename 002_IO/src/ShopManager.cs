@@ -132,7 +132,7 @@ public class ShopManager
 	public void ReportPurchaseCompleteEvent(PurchaseEvent purchase)
 	{
 		SwrveComponent.Instance.SDK.Iap(1, reportItemName, (double)purchase.PurchasedItem.priceInLocalCurrency, "USD");
-		SwrveEventsHelper.Instance.SendPurchaseEvent("shop.purchase_complete", null);
+		SwrveEventsHelper.Instance.SendPurchaseEvent("shop.purchase_complete");
 		if (reportValue > 0)
 		{
 			SwrveComponent.Instance.SDK.NamedEvent("shop.currency_given", new Dictionary<string, string> { { "item", reportItemName }, { "amount", reportValue.ToString() } });
@@ -143,7 +143,7 @@ public class ShopManager
 
 	public void ReportPurchaseFailed(PurchaseFailedEvent failure)
 	{
-		SwrveEventsHelper.Instance.SendPurchaseEvent("shop.purchase_failed", new Dictionary<string, string> { { "reason", failure.Reason } });
+		SwrveEventsHelper.Instance.SendPurchaseEvent("shop.purchase_failed", failure.Reason);
 		if (MenuController.instance != null)
 		{
 			MenuController.instance.ShowFailedPurchase();

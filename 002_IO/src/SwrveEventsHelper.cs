@@ -110,17 +110,14 @@ public class SwrveEventsHelper : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A store purchase event with the id and item of the last UpdatePurchasePayload, plus its own values.
+	/// A store purchase event with the id and item of the last UpdatePurchasePayload, and the reason of a failure.
 	/// </summary>
-	public void SendPurchaseEvent(string name, Dictionary<string, string> values)
+	public void SendPurchaseEvent(string name, string reason = null)
 	{
 		Dictionary<string, string> payload = new Dictionary<string, string>(purchasePayload);
-		if (values != null)
+		if (reason != null)
 		{
-			foreach (KeyValuePair<string, string> value in values)
-			{
-				payload[value.Key] = value.Value;
-			}
+			payload["reason"] = reason;
 		}
 		Send(name, payload);
 	}

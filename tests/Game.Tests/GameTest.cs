@@ -80,6 +80,17 @@ public abstract class GameTest
 		return GameController.instance.playerObj;
 	}
 
+	/// <summary>
+	/// From the main menu: PLAY, the garage's PLAY, ONE WAY, SUBURBS, until the race runs.
+	/// </summary>
+	internal static void OneWayRaceFromTheMenu()
+	{
+		MenuTests.OpenModeSelect();
+		Tap("ButtonOneWay");
+		Tap("ButtonSuburbs");
+		Assert.True(StandIn.RunUntil(() => GameController.instance != null, 3f));
+	}
+
 	protected static void Tap(string name)
 	{
 		Host.Commands.Tap(name);

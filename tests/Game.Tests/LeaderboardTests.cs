@@ -112,10 +112,7 @@ public class LeaderboardTests : GameTest
 		PlayGamesPlatform.AddRow(TwoWay, "ann", "Ann", 300);
 		PlayGamesPlatform.AddRow("LEADERBOARD_ID_ONE_WAY", "bob", "Bob", 200);
 		OpenMenu();
-		MenuTests.OpenModeSelect();
-		Tap("ButtonOneWay");
-		Tap("ButtonSuburbs");
-		Assert.True(StandIn.RunUntil(() => GameController.instance != null, 3f));
+		OneWayRaceFromTheMenu();
 		Tap("PauseButton");
 		Tap("Quit");
 		StandIn.Run(5f);

@@ -230,13 +230,11 @@ public class RaceEndTests : GameTest
 	}
 
 	/// <summary>
-	/// ONE WAY and SUBURBS from the mode choice, the race ends on its time with that score, up to the result buttons.
+	/// A one-way race from the menu that ends on its time with that score, up to the result buttons.
 	/// </summary>
-	private static void OneWayRaceFromTheMenu(float score)
+	private static void OneWayRaceToResults(float score)
 	{
-		Tap("ButtonOneWay");
-		Tap("ButtonSuburbs");
-		Assert.True(StandIn.RunUntil(() => GameController.instance != null, 3f));
+		OneWayRaceFromTheMenu();
 		GameController.instance.score = score;
 		EndRace();
 		Assert.True(StandIn.RunUntil(() => Host.Commands.Find("Garage") != null, 15f));
@@ -251,14 +249,12 @@ public class RaceEndTests : GameTest
 		StandIn.Run(1f);
 		Assert.StartsWith("ANN - 300,NONE", LeaderboardTests.Rows("name_txt"));
 
-		MenuTests.OpenModeSelect();
-		OneWayRaceFromTheMenu(600f);
+		OneWayRaceToResults(600f);
 		Tap("Menu");
 		StandIn.Run(5f);
 		Assert.StartsWith("PLAYER - 600,ANN - 300,NONE", LeaderboardTests.Rows("name_txt"));
 
-		MenuTests.OpenModeSelect();
-		OneWayRaceFromTheMenu(100f);
+		OneWayRaceToResults(100f);
 		Tap("Garage");
 		StandIn.Run(1f);
 		Tap("ButtonGaragePlay");
