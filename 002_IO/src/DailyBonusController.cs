@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public class DailyBonusController : MonoBehaviour
@@ -22,14 +23,13 @@ public class DailyBonusController : MonoBehaviour
 		if (lastDateString != string.Empty)
 		{
 			DateTime lastDate; 
-			DateTime.TryParse(lastDateString, out lastDate);
+			DateTime.TryParse(lastDateString, CultureInfo.InvariantCulture, DateTimeStyles.None, out lastDate);
 			
-			var span = currentDate.Subtract(lastDate);
+			var span = currentDate.Subtract(lastDate.Date);
 			
-			// The streak continues only if the last claim was on an earlier date at most one day
-			// ago; otherwise the day and combo counts reset. An unparsable date gives the default
-			// date, which resets.
-			if (currentDate > lastDate && span <= new TimeSpan(1,0,0,0))
+			// The streak continues only if the last claim was today or yesterday; otherwise the day
+			// and combo counts reset. An unparsable date gives the default date, which resets.
+			if (currentDate >= lastDate.Date && span <= new TimeSpan(1,0,0,0))
 			{
 				day = PlayerPrefs.GetInt("dailyRewardCount", 0);
 			}
@@ -67,9 +67,9 @@ public class DailyBonusController : MonoBehaviour
 
         SwrveEventsHelper.Instance.SendDailyRewardEvent((day % 5) + 1);
 		PlayerPrefs.SetInt("dailyRewardCount", day + 1);
-		// Stored with the time of day, but Start compares against today's date, so a claim
+		// Stored with the time of day, but Start compares its date with today's, so a claim
 		// yesterday at any hour still counts.
-		PlayerPrefs.SetString("dailyLastDate", DateTime.Now.ToString ());				
+		PlayerPrefs.SetString("dailyLastDate", DateTime.Now.ToString (CultureInfo.InvariantCulture));				
         menuController.OpenMainMenu();
     }
 

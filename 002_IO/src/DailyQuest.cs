@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System;
+using System.Globalization;
 public class DailyQuest : MonoBehaviour
 {
 	public TextMesh DailyCountdown;
@@ -27,9 +28,9 @@ public class DailyQuest : MonoBehaviour
 		}
 		else
 		{
-			// Stored with DateTime.ToString, so parsing depends on the device culture matching
-			// when it was saved.
-			_LockTime = DateTime.Parse(_LockTimeText);
+			// Stored in the invariant culture, so a change of the device's language or region
+			// reads it the same.
+			_LockTime = DateTime.Parse(_LockTimeText, CultureInfo.InvariantCulture);
 			StartCoroutine(Countdown());
 		}
 	}
@@ -90,7 +91,7 @@ public class DailyQuest : MonoBehaviour
 
 		// The reminder fires nine hours after unlock, at 09:00.
 		Notifications.CreateNotification (_LockTime.AddHours (9), "Daily race is ready!", 2);
-		PlayerPrefs.SetString("lockTime",_LockTime.ToString());
+		PlayerPrefs.SetString("lockTime",_LockTime.ToString(CultureInfo.InvariantCulture));
 		PlayerPrefs.Save ();
 	}
 }

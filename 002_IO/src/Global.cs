@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -81,10 +82,10 @@ public class Global
 	{
 		PlayerPrefs.SetInt("sessionsCount", SessionsCount + 1);
 		DateTime lastActivity;
-		if (DateTime.TryParse(PlayerPrefs.GetString("lastActivity", string.Empty), out lastActivity) && lastActivity > DateTime.Now)
+		if (DateTime.TryParse(PlayerPrefs.GetString("lastActivity", string.Empty), CultureInfo.InvariantCulture, DateTimeStyles.None, out lastActivity) && lastActivity > DateTime.Now)
 		{
 			return;
 		}
-		PlayerPrefs.SetString("lastActivity", DateTime.Now.ToString());
+		PlayerPrefs.SetString("lastActivity", DateTime.Now.ToString(CultureInfo.InvariantCulture));
 	}
 }

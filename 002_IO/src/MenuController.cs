@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Single menu scene controller: exactly one pane is tracked in paneCurrent and backAction always
@@ -147,7 +148,7 @@ public class MenuController : MonoBehaviour
 			DateTime lastDate;
 			// On parse failure lastDate stays DateTime.MinValue, which is never after today, so
 			// the bonus is shown.
-			DateTime.TryParse(dailyLastDate, out lastDate);
+			DateTime.TryParse(dailyLastDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out lastDate);
 			
 			if (lastActivityDate == string.Empty)
 			{
@@ -164,7 +165,7 @@ public class MenuController : MonoBehaviour
 			else
 			{
 				DateTime lastActivity;
-				DateTime.TryParse(lastActivityDate, out lastActivity);
+				DateTime.TryParse(lastActivityDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out lastActivity);
 				
 				if (lastActivity > DateTime.Now)
 				{
