@@ -228,11 +228,16 @@ public class MenuController : MonoBehaviour
 	
 	void Back()
 	{
-		// A failed-purchase popup takes priority over backAction on Escape.
+		// A failed-purchase popup takes priority over backAction on Escape; the buy-money popup
+		// closes as its close button does, running its cancel action once.
 		if (failedPurchase)
 		{
 			CloseOneButtonPopup();
 			failedPurchase = false;
+		}
+		else if (buyMoneyPopupController.gameObject.activeSelf)
+		{
+			BuyMoneyPopupBack();
 		}
 		else if (backAction != null)
 		{
@@ -415,8 +420,8 @@ public class MenuController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// paneCurrent is left unchanged here, so popups closed during the daily quest restore
-	/// backAction from the previous pane.
+	/// paneCurrent is left unchanged here; SetBackAction tells the daily quest from the main menu by
+	/// the scene select pane.
 	/// </summary>
 	public void OpenDailyQuest()
 	{
@@ -511,12 +516,16 @@ public class MenuController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Rebuilds the Escape handler from paneCurrent after a popup closes; a pane missing from this
-	/// list keeps whatever backAction was last set.
+	/// Rebuilds the Escape handler from paneCurrent after a popup closes; an open shop comes first,
+	/// whatever pane it covers.
 	/// </summary>
 	void SetBackAction()
 	{
-		if (paneCurrent == paneGarage)
+		if (paneShop.activeInHierarchy)
+		{
+			backAction = BackShop;
+		}
+		else if (paneCurrent == paneGarage)
 		{
 			backAction = BackGarage;
 		}
@@ -534,10 +543,18 @@ public class MenuController : MonoBehaviour
 			{
 				backAction = BackShop;
 			}
+			else if (paneSceneSelect.activeSelf)
+			{
+				backAction = BackFromDailyQuest;
+			}
 			else
 			{
 				backAction = ShowExitPopup;
 			}
+		}
+		else if (paneCurrent == paneFreeRide)
+		{
+			backAction = BackFreeRide;
 		}
 		else if (paneCurrent == paneOptions)
 		{
@@ -646,10 +663,14 @@ public class MenuController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Credits a fixed 800 regardless of the amount passed in.
+	/// Credits a fixed 800 regardless of the amount passed in, and only for a video that succeeded.
 	/// </summary>
 	void OnV4VCResult(bool succes, string name, int amount)
 	{
+		if (!succes)
+		{
+			return;
+		}
 		int amount2 = 800;
 		
 		ShopManager.instance.CreditBalance(amount2, string.Empty, 0.0D );
@@ -673,8 +694,8 @@ public class MenuController : MonoBehaviour
 		Global.noAds = true;
 		buyMoneyPopupController.gameObject.SetActive(true);
 		buyMoneyPopupController.SetMoney(money);
-		// onCancel may be null; adding BuyMoneyPopupBack still gives a valid handler. Escape runs
-		// onCancel first, then closes the popup.
+		// onCancel may be null; adding BuyMoneyPopupBack still gives a valid handler, which runs
+		// onCancel once as it closes the popup.
 		backAction = onCancel;
 		backAction += BuyMoneyPopupBack;
 	}

@@ -65,6 +65,11 @@ public class MenuTests : GameTest
 		Assert.True(Shown("PaneModeSelect"));
 		Tap("ButtonFreeRide");
 		Assert.True(Shown("PaneFreeRide"));
+		Tap("ButtonShop");
+		Tap("ButtonBack");
+		Escape();
+		Assert.True(Shown("PaneModeSelect"));
+		Tap("ButtonFreeRide");
 		Tap("ButtonFreeRideGo");
 		Assert.True(Shown("PaneSceneSelect"));
 		Escape();
@@ -80,10 +85,11 @@ public class MenuTests : GameTest
 		Tap("ButtonShop");
 		Assert.True(Shown("PaneShop"));
 		Assert.False(Shown("PaneGarage"));
-		Tap("ButtonBack");
 		Tap("ButtonExtraMoney");
 		Assert.True(Shown("PaneExtraMoney"));
 		Escape();
+		Escape();
+		Assert.False(Shown("PaneShop"));
 		Assert.True(Shown("PaneGarage"));
 		Tap("ButtonBack");
 		Assert.True(Shown("PaneMainMenu"));
