@@ -25,10 +25,10 @@ public class ShowResultsOrVideo : MonoBehaviour {
 		// played.
 		bool useAds = (PlayerPrefs.GetInt("noAds", 0) == 0 && TSVManager.instance.IngameSessionCounter != 0 && Global.SessionsCount >= TSVManager.instance.IngameSessionCounter);
 
-		// E.g. rotation 3 and start 1 shows on races 1, 4, 7; a session counter of 1 instead shows
-		// on every race after the start.
+		// E.g. rotation 3 and start 1 shows on races 1, 4, 7; a rotation of 1 instead shows on
+		// every race after the start.
 		bool showCondition = s_GameplayCounter % TSVManager.instance.IngameRotationCounter == TSVManager.instance.IngameRotationStart;
-		if(TSVManager.instance.IngameSessionCounter == 1){
+		if(TSVManager.instance.IngameRotationCounter == 1){
 			showCondition = s_GameplayCounter > TSVManager.instance.IngameRotationStart;
 		}
 		MIVEFEN.MoPubLib.AdManagerBase<AdManager>.IncrementGameCounter();

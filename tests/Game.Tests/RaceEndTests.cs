@@ -187,10 +187,10 @@ public class RaceEndTests : GameTest
 	}
 
 	[Fact]
-	public void SessionCounterOneShowsTheInterstitialOnEveryRaceAfterTheStart()
+	public void RotationOfOneShowsTheInterstitialOnEveryRaceAfterTheStart()
 	{
 		Dictionary<string, string> settings = (Dictionary<string, string>)typeof(TSVManager).GetField("settings", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(TSVManager.instance);
-		settings["IngameSessionCounter"] = "1";
+		settings["IngameRotationCounter"] = "1";
 		try
 		{
 			List<bool> shown = new List<bool>();
@@ -205,7 +205,7 @@ public class RaceEndTests : GameTest
 		}
 		finally
 		{
-			settings["IngameSessionCounter"] = "2";
+			settings["IngameRotationCounter"] = "3";
 		}
 	}
 
