@@ -109,6 +109,8 @@ public class GarageController : MonoBehaviour
 	private Extras _Extras;
 	private void OnEnable()
 	{
+		// View time counts from the garage's opening, not from its last close.
+		this.carViewStart = Time.realtimeSinceStartup;
 		StartCoroutine("StartGarage");
 	}
 
@@ -148,7 +150,7 @@ public class GarageController : MonoBehaviour
 
 	/// <summary>
 	/// Centres the row of colour buttons on the touch centre. With 4 buttons and buttonDistance 10,
-	/// the row starts 4 * 0.5 * 120 = 240 left of centre. Buttons then step 110 apart.
+	/// the row starts 4 * 0.5 * 120 = 240 left of centre. Buttons then step 120 apart.
 	/// </summary>
 	private void LocateButtons()
 	{
@@ -161,7 +163,7 @@ public class GarageController : MonoBehaviour
 		for (int i = 0; i < this.colorButtons.Length; i++)
 		{
 			this.colorButtons[i].transform.position = new Vector3(posX, this.colorButtons[i].transform.position.y, this.colorButtons[i].transform.position.z);
-			posX += 110f;
+			posX += 110f + this.buttonDistance;
 		}
 	}
 
