@@ -597,7 +597,7 @@ public class PlayerCarControl : CarController {
                 {
                     // Rescales tilt past the dead zone so the output starts near 0 instead of
                     // jumping to deadZone.
-                    turnValue += (1 - gyro.currentInput) * deadZone;
+                    turnValue += (1 + gyro.currentInput) * deadZone;
                 }
                 else if (turnValue > 0)
                 {

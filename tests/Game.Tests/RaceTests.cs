@@ -157,6 +157,18 @@ public class RaceTests : GameTest
 	}
 
 	[Fact]
+	public void TiltSteersLeftAsFarAsRight()
+	{
+		PlayerCarControl car = Race(Global.PlayModeType.one_line);
+		StandIn.Acceleration = new Vector3(-0.5f, 0f, 0f);
+		StandIn.Run(0.1f);
+		float left = car.turnValue;
+		StandIn.Acceleration = new Vector3(0.5f, 0f, 0f);
+		StandIn.Run(0.1f);
+		Assert.Equal(-left, car.turnValue, 3);
+	}
+
+	[Fact]
 	public void BarrierClampsTheCarAndSlowsIt()
 	{
 		PlayerCarControl car = Race(Global.PlayModeType.one_line);
