@@ -670,8 +670,7 @@ public class PlayerCarControl : CarController {
 
                 Horn();
             }
-            overTakingTime -= Time.deltaTime;
-            if (overTakingTime < 0)
+            if (overTakingTime <= 0)
             {
                 if (overTakedCurrent > maxCombo)
                     maxCombo = overTakedCurrent;

@@ -107,6 +107,21 @@ public class RaceTests : GameTest
 		Assert.Equal("COMBO x2", Text("ComboText").text);
 	}
 
+	[Fact]
+	public void ComboWindowLastsResetTSeconds()
+	{
+		PlayerCarControl car = Race(Global.PlayModeType.one_line);
+		car.currentSpeed = 120f;
+		Traffic(3f, 2, 50f);
+		Assert.True(StandIn.RunUntil(() => car.overTaked == 1, 5f));
+		// ResetT is 5: a pass some 4 seconds after the first still adds to the combo.
+		StandIn.Run(3f);
+		Traffic(3f, 2, 50f);
+		Assert.True(StandIn.RunUntil(() => car.overTaked == 2, 5f));
+		// 150, then 300 for the second in the combo.
+		Assert.Equal(450f, GameController.instance.score);
+	}
+
 	[Theory]
 	[InlineData(false, 1, 150)]
 	[InlineData(true, 1, 400)]
