@@ -411,7 +411,7 @@ public class PlayerCarControl : CarController {
 		{
 			// Outside lives modes, a hit restarts the car only if the player's front is within the
 			// first tenth of the traffic car's length. Otherwise it only slows the car to 70%.
-			if(carCollider.bounds.min.z < trafficCar.carCollider.bounds.max.z ||
+			if(carCollider.bounds.min.z < trafficCar.carCollider.bounds.max.z &&
 				trafficCar.carCollider.bounds.min.z < carCollider.bounds.max.z)
 			{
 				restart = carCollider.bounds.max.x < trafficCar.carCollider.bounds.min.x + trafficCar.carCollider.bounds.size.x / 10;
