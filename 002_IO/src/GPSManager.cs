@@ -276,7 +276,7 @@ public class GPSManager : MonoBehaviour
 
     /// <summary>
     /// Format is "id;name;rank;score_" per row, e.g. "a1;BOB;4;120_". RetrieveLeaderboard splits on
-    /// '_' then ';'. A ';' or '_' inside a name breaks parsing.
+    /// '_' then ';', so ids and names are escaped here (';' as %3B, '_' as %5F) and unescaped there.
     /// </summary>
     void SaveUserScores()
     {
@@ -284,7 +284,7 @@ public class GPSManager : MonoBehaviour
             
         foreach (UserScore score in usersScores)
         {
-            scores += string.Format("{0};{1};{2};{3}_", score.ID, score.Name, score.Rank,score.Score);
+            scores += string.Format("{0};{1};{2};{3}_", Uri.EscapeDataString(score.ID).Replace("_", "%5F"), Uri.EscapeDataString(score.Name).Replace("_", "%5F"), score.Rank,score.Score);
         }
 
         currentScores[currenLeaderboardIndex] = scores;
@@ -453,7 +453,7 @@ public class GPSManager : MonoBehaviour
         {
             string[] score = str.Split(new char[] {';'});
 
-            usersScores.Add(new UserScore(score[0], score[1], int.Parse(score[2]), int.Parse(score[3])));
+            usersScores.Add(new UserScore(Uri.UnescapeDataString(score[0]), Uri.UnescapeDataString(score[1]), int.Parse(score[2]), int.Parse(score[3])));
         }
 
         for (int i = 0; i < usersScores.Count; i++)

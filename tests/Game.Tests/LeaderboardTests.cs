@@ -88,6 +88,19 @@ public class LeaderboardTests : GameTest
 	}
 
 	[Fact]
+	public void NamesWithTheCachesSeparatorsShowAgainFromTheCache()
+	{
+		PlayGamesPlatform.AddRow(TwoWay, "ann_b", "Ann_B;C", 300);
+		OpenMenu();
+
+		Tap("Page1");
+		Tap("Page0");
+		StandIn.Run(1f);
+
+		Assert.StartsWith("ANN_B;C - 300,NONE", Rows("name_txt"));
+	}
+
+	[Fact]
 	public void TapsLandOnlyOnScreenAndTheBoardsBlockerLeavesTheMainMenuFree()
 	{
 		OpenMenu();
