@@ -74,10 +74,15 @@ public class LeaderboardUI : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Applies at most one queued avatar per frame, oldest first, so a burst of downloads is spread
-	/// over several frames.
+	/// Applies every queued row, then at most one queued avatar per frame, oldest first, so a burst
+	/// of downloads is spread over several frames.
 	/// </summary>
 	private void LateUpdate(){
+		foreach(FieldToUpdate f in _FieldsToUpdate){
+			Field(f.Index).UpdateField(f.Name, f.Score, f.Rank);
+			Field(f.Index).Select(f.Selected);
+		}
+		_FieldsToUpdate.Clear();
 		if(_Avatars.Count > 0){
 			Avatar a = _Avatars[0];
 			a.Texture.name = a.ID;

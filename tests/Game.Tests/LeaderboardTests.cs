@@ -101,6 +101,17 @@ public class LeaderboardTests : GameTest
 	}
 
 	[Fact]
+	public void QueuedRowShowsOnTheNextFrame()
+	{
+		OpenMenu();
+		LeaderboardUI.instance.AddFieldToUpdate(0, "ZED", 50, 1, true);
+		StandIn.Step();
+
+		Assert.Equal("ZED - 50", Row(1, "name_txt").GetComponent<TextMesh>().text);
+		Assert.True(Row(1, "selection").gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void TapsLandOnlyOnScreenAndTheBoardsBlockerLeavesTheMainMenuFree()
 	{
 		OpenMenu();
