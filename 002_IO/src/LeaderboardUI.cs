@@ -137,14 +137,14 @@ public class LeaderboardUI : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Ignored while the main menu pane is active, so the blocker below is only ever switched on
-	/// here.
+	/// Ignored while the main menu pane is active; the blocker below is switched on as the panel
+	/// slides in and off as it slides out.
 	/// </summary>
 	public void Show(){
 		if(MenuController.instance.paneMainMenu.activeSelf) return;
 		if(_Visible) SlideOut();
 		else SlideIn();
-		Block(!MenuController.instance.paneMainMenu.activeSelf);
+		Block(_Visible);
 	}
 
 	/// <summary>

@@ -124,6 +124,7 @@ public class LeaderboardTests : GameTest
 		StandIn.Run(1.5f);
 		Tap("ButtonLeaderboardArrow");
 		StandIn.Run(1.5f);
+		Assert.False(Shown("LeaderboardBlocker"));
 		Tap("ButtonBack");
 		StandIn.Run(1.5f);
 		Tap("ButtonOptions");
