@@ -11,6 +11,7 @@ public class SwipeTabSwitch : Multitouchable {
     void OnMouseDown()
     {
         xStartPos = Input.mousePosition.x;
+        xCurrentPos = xStartPos;
     }
 
     void OnMouseDrag()

@@ -151,7 +151,7 @@ public class LeaderboardTests : GameTest
 	}
 
 	[Fact]
-	public void SwipingPagesTheModesAndWrapsAround()
+	public void SwipingPagesTheModesAndWrapsAroundAndAQuickTapStays()
 	{
 		OpenMenu();
 
@@ -161,6 +161,13 @@ public class LeaderboardTests : GameTest
 		Assert.False(Shown("Tab0"));
 
 		Host.Commands.Drag("LeaderboardRows", -200f, 0f);
+		StandIn.Run(1f);
+		Assert.True(Shown("Tab0"));
+
+		StandIn.Touch(0, StandIn.ScreenPoint(Host.Commands.Find("LeaderboardRows")));
+		StandIn.Step();
+		StandIn.Release(0);
+		StandIn.Step();
 		StandIn.Run(1f);
 		Assert.True(Shown("Tab0"));
 	}
