@@ -74,6 +74,7 @@ public class GPSManager : MonoBehaviour
     public static string token;
     [SerializeField]float _TimeOut = 10;
     bool _IsUpdatingLeaderboard;
+    int _Requests;
     int playerRank = -1;
     List<UserScore> usersScores = new List<UserScore>();
     /// <summary>
@@ -131,6 +132,7 @@ public class GPSManager : MonoBehaviour
         // Started only on the network path. LoadUsers cancels it on success, so a callback that
         // never arrives still resets the busy flag.
         Invoke("LeaderboardTimeout", _TimeOut);
+        int request = ++_Requests;
 
         usersScores.Clear();
 
@@ -142,8 +144,10 @@ public class GPSManager : MonoBehaviour
                                                 (data) =>
                                                 {
                                                     // An invalid result returns without clearing the
-                                                    // busy flag, so only the timeout unblocks the UI.
-                                                    if (!data.Valid)
+                                                    // busy flag, so only the timeout unblocks the UI. A
+                                                    // reply that arrives after a newer board was asked
+                                                    // for (past the timeout) is dropped.
+                                                    if (!data.Valid || request != _Requests)
                                                         return;
 
                                                     foreach(IScore item in data.Scores)
@@ -169,7 +173,7 @@ public class GPSManager : MonoBehaviour
                                                                                                 LeaderboardTimeSpan.Weekly,
                                                                                                 (topNine) =>
                                                                                                 {
-                                                                                                    if (!topNine.Valid)
+                                                                                                    if (!topNine.Valid || request != _Requests)
                                                                                                         return;
  
                                                                                                     foreach(IScore item in topNine.Scores)
@@ -189,7 +193,7 @@ public class GPSManager : MonoBehaviour
                                                                                              LeaderboardTimeSpan.Weekly,
                                                                                              (topThree) =>
                                                                                              {
-                                                                                                  if (!topThree.Valid)
+                                                                                                  if (!topThree.Valid || request != _Requests)
                                                                                                         return;
 
                                                                                                     // Inserting at 0 in reverse order keeps ranks 1,2,3
@@ -445,6 +449,7 @@ public class GPSManager : MonoBehaviour
     /// </summary>
     void RetrieveLeaderboard(string scoresPref)
     {
+        _Requests++;
         usersScores.Clear();
 
         string[] scores = scoresPref.Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
