@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Singleton that signs in to the game service, fetches weekly leaderboards into LeaderboardUI and
@@ -487,10 +488,9 @@ public class GPSManager : MonoBehaviour
 
         currenLeaderboardIndex = (int)type;
 
-        // DateTime.Parse and ToString use the current culture, so a culture change between save
-        // and load can make this throw. With nothing stored it yields MinValue, which skips the
-        // rollover.
-        DateTime timeToReset = DateTime.Parse(PlayerPrefs.GetString("timeToReset", DateTime.MinValue.ToString()));
+        // Stored in the invariant culture, so a change of the device's language reads it the same.
+        // With nothing stored it yields MinValue, which skips the rollover.
+        DateTime timeToReset = DateTime.Parse(PlayerPrefs.GetString("timeToReset", DateTime.MinValue.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 
         // Past the deadline, the current week's standings become last week's.
         if (timeToReset > DateTime.MinValue && DateTime.Now > timeToReset)
@@ -514,7 +514,7 @@ public class GPSManager : MonoBehaviour
     /// </summary>
     public void SaveLeaderboards()
     {
-        DateTime timeToReset = DateTime.Parse(PlayerPrefs.GetString("timeToReset", DateTime.MinValue.ToString()));
+        DateTime timeToReset = DateTime.Parse(PlayerPrefs.GetString("timeToReset", DateTime.MinValue.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 
         if (timeToReset > DateTime.MinValue && DateTime.Now > timeToReset)
         {
@@ -531,7 +531,7 @@ public class GPSManager : MonoBehaviour
                 PlayerPrefs.SetString("currentWeek" + i, currentScores[i]);
         }
 
-        PlayerPrefs.SetString("timeToReset", DateTime.Now.Add(TimeManager.instance.TimeToReset).ToString());
+        PlayerPrefs.SetString("timeToReset", DateTime.Now.Add(TimeManager.instance.TimeToReset).ToString(CultureInfo.InvariantCulture));
     }
 
     public void SetAchevment(AchievmentType type)

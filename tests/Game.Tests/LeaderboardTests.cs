@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using GooglePlayGames;
 using UnityEngine;
@@ -186,6 +187,30 @@ public class LeaderboardTests : GameTest
 		StandIn.Run(0.5f);
 
 		Assert.StartsWith(shown + ",NONE", Rows("name_txt"));
+	}
+
+	[Fact]
+	public void TheResetDeadlineSavedInOneLanguageIsReadInAnother()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			OpenMenu();
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			Tap("ButtonPlay");
+			StandIn.Run(1.5f);
+			Tap("ButtonBack");
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			MenuTests.Restart();
+			OpenMenu();
+			Tap("ButtonLastWeek");
+			StandIn.Run(0.5f);
+			Assert.True(Shown("ButtonCurrentWeek"));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
