@@ -539,11 +539,7 @@ public class MenuController : MonoBehaviour
 		}
 		else if (paneCurrent == paneMainMenu)
 		{
-			if (paneShop.activeInHierarchy)
-			{
-				backAction = BackShop;
-			}
-			else if (paneSceneSelect.activeSelf)
+			if (paneSceneSelect.activeSelf)
 			{
 				backAction = BackFromDailyQuest;
 			}

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Reflection;
 using com.tb.connectiontypecheck;
 using GooglePlayGames;
@@ -18,6 +19,9 @@ public abstract class GameTest
 	{
 		StandIn.Reset();
 		PlayerPrefs.DeleteAll();
+		// The game keeps dates in the invariant culture; tests that change the device's language
+		// change it for themselves alone.
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		if (!registered)
 		{
 			Host.Scenes.Register();

@@ -192,25 +192,17 @@ public class LeaderboardTests : GameTest
 	[Fact]
 	public void TheResetDeadlineSavedInOneLanguageIsReadInAnother()
 	{
-		CultureInfo culture = CultureInfo.CurrentCulture;
-		try
-		{
-			OpenMenu();
-			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-			Tap("ButtonPlay");
-			StandIn.Run(1.5f);
-			Tap("ButtonBack");
-			CultureInfo.CurrentCulture = new CultureInfo("en-US");
-			MenuTests.Restart();
-			OpenMenu();
-			Tap("ButtonLastWeek");
-			StandIn.Run(0.5f);
-			Assert.True(Shown("ButtonCurrentWeek"));
-		}
-		finally
-		{
-			CultureInfo.CurrentCulture = culture;
-		}
+		OpenMenu();
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		Tap("ButtonPlay");
+		StandIn.Run(1.5f);
+		Tap("ButtonBack");
+		CultureInfo.CurrentCulture = new CultureInfo("en-US");
+		MenuTests.Restart();
+		OpenMenu();
+		Tap("ButtonLastWeek");
+		StandIn.Run(0.5f);
+		Assert.True(Shown("ButtonCurrentWeek"));
 	}
 
 	[Fact]

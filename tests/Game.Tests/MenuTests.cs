@@ -122,36 +122,28 @@ public class MenuTests : GameTest
 	[Fact]
 	public void DailyRaceLocksUntilMidnightRemindsAtNineAndStartsOnAnUnlockedMap()
 	{
-		CultureInfo culture = CultureInfo.CurrentCulture;
-		try
-		{
-			OpenMenu();
-			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-			Tap("ButtonDailyQuest");
-			Assert.Equal("PLAY", Host.Commands.Find("ButtonDailyRace").GetComponentInChildren<TextMesh>().text);
-			Tap("ButtonDailyRace");
-			Assert.True(StandIn.RunUntil(() => StandIn.LoadedScene == "loader_scene", 2f));
+		OpenMenu();
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		Tap("ButtonDailyQuest");
+		Assert.Equal("PLAY", Host.Commands.Find("ButtonDailyRace").GetComponentInChildren<TextMesh>().text);
+		Tap("ButtonDailyRace");
+		Assert.True(StandIn.RunUntil(() => StandIn.LoadedScene == "loader_scene", 2f));
 
-			DateTime midnight = DateTime.Today.AddDays(1);
-			Assert.Equal(midnight, DateTime.Parse(PlayerPrefs.GetString("lockTime"), CultureInfo.InvariantCulture));
-			Notifications.Scheduled reminder = Notifications.scheduled.Single();
-			Assert.Equal(2, reminder.id);
-			Assert.Equal(midnight.AddHours(9), reminder.when);
-			Assert.Equal(Global.PlayModeType.daily_race, Global.playModeType);
-			Assert.Contains(Global.sceneToLoad, new[] { "Hawaii_Final", "Desert" });
+		DateTime midnight = DateTime.Today.AddDays(1);
+		Assert.Equal(midnight, DateTime.Parse(PlayerPrefs.GetString("lockTime"), CultureInfo.InvariantCulture));
+		Notifications.Scheduled reminder = Notifications.scheduled.Single();
+		Assert.Equal(2, reminder.id);
+		Assert.Equal(midnight.AddHours(9), reminder.when);
+		Assert.Equal(Global.PlayModeType.daily_race, Global.playModeType);
+		Assert.Contains(Global.sceneToLoad, new[] { "Hawaii_Final", "Desert" });
 
-			// The device's language changes before the next start: the lock still counts down.
-			CultureInfo.CurrentCulture = new CultureInfo("en-US");
-			Restart();
-			OpenMenu();
-			Tap("ButtonDailyQuest");
-			StandIn.Run(0.5f);
-			Assert.Matches(@"^\d\d:\d\d:\d\d$", Host.Commands.Find("ButtonDailyRace").GetComponentInChildren<TextMesh>().text);
-		}
-		finally
-		{
-			CultureInfo.CurrentCulture = culture;
-		}
+		// The device's language changes before the next start: the lock still counts down.
+		CultureInfo.CurrentCulture = new CultureInfo("en-US");
+		Restart();
+		OpenMenu();
+		Tap("ButtonDailyQuest");
+		StandIn.Run(0.5f);
+		Assert.Matches(@"^\d\d:\d\d:\d\d$", Host.Commands.Find("ButtonDailyRace").GetComponentInChildren<TextMesh>().text);
 	}
 
 	[Fact]
