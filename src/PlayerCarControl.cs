@@ -71,7 +71,7 @@ public class PlayerCarControl : CarController {
     public float overTakedOver210 = 0f;
 
     private int gearIndex;
-    private float breakTime;
+    private float brakeTime;
     private float gearTime;
     private bool overTaking = false;
     private TrafficCar overTakingCar;
@@ -110,7 +110,7 @@ public class PlayerCarControl : CarController {
         return gearIndex + 1;
     }
 
-	float dist;
+	float removingCarOffsetX;
 
 	bool removingTrafficCar;
 
@@ -175,7 +175,7 @@ public class PlayerCarControl : CarController {
     void StartAcceleration()
     {
         accelerating = true;
-		currentAccelerationTime = GetCurrentValue ();
+		currentAccelerationTime = GetCurrentAccelerationTime ();
 	}
 
     void UpdateGear()
@@ -189,7 +189,7 @@ public class PlayerCarControl : CarController {
                 gearIndex = i;
 				// Resyncs curve time so the next acceleration step continues from the speed after
 				// a drop (barrier, collision, brake release).
-				currentAccelerationTime = GetCurrentValue ();
+				currentAccelerationTime = GetCurrentAccelerationTime ();
                 break;
 			}
         }
@@ -202,10 +202,10 @@ public class PlayerCarControl : CarController {
         {
             // Fraction of the way through the gear's speed band, capped at 1 above. Example: band
             // 20..60 at speed 50 gives 0.75.
-            var val = (currentSpeed - gears[gearIndex].minVel) / (gears[gearIndex].maxVel - gears[gearIndex].minVel);
-            if (val > 1)
-                val = 1;
-            rpm = (gears[gearIndex].maxRPM - gears[gearIndex].minRPM) * val + gears[gearIndex].minRPM;
+            var bandFraction = (currentSpeed - gears[gearIndex].minVel) / (gears[gearIndex].maxVel - gears[gearIndex].minVel);
+            if (bandFraction > 1)
+                bandFraction = 1;
+            rpm = (gears[gearIndex].maxRPM - gears[gearIndex].minRPM) * bandFraction + gears[gearIndex].minRPM;
         }
         else
         {
@@ -224,7 +224,7 @@ public class PlayerCarControl : CarController {
 
     void StartBraking()
     {
-        breakTime = 0f;
+        brakeTime = 0f;
         braking = true;
         lightsBack.SetActive(true);
         SoundManager.instance.PlayBrakeSound();
@@ -237,7 +237,7 @@ public class PlayerCarControl : CarController {
         lightsBack.SetActive(false);
     }
 
-    float GetCurrentValue()
+    float GetCurrentAccelerationTime()
     {
         // Linear search over the gear's acceleration curve in steps of 0.001 for the first t whose
         // speed reaches currentSpeed, so acceleration resumes from the current speed instead of
@@ -259,23 +259,22 @@ public class PlayerCarControl : CarController {
     {
         if (braking)
         {
-            var breakValue = brakeController.curve.Evaluate(breakTime / brakeController.timeToMax);
-            var currBreakValue = breakValue * (brakeController.maxVel - brakeController.minVel) + brakeController.minVel;
+            var brakeCurveValue = brakeController.curve.Evaluate(brakeTime / brakeController.timeToMax);
+            var brakeDeceleration = brakeCurveValue * (brakeController.maxVel - brakeController.minVel) + brakeController.minVel;
             // Braking force grows along the brake curve over timeToMax and is applied as speed
             // lost per second.
-            return currentSpeed - currBreakValue * Time.deltaTime;
+            return currentSpeed - brakeDeceleration * Time.deltaTime;
         }
         if (accelerating)
         {
 			// Curve time advances by deltaTime / timeToMax, so a gear's curve runs from 0 to 1
 			// over timeToMax seconds of throttle.
 			currentAccelerationTime += Time.deltaTime / gears[gearIndex].timeToMax;
-			float accelRate = gears[gearIndex].curve.Evaluate (currentAccelerationTime);
+			float curveValue = gears[gearIndex].curve.Evaluate (currentAccelerationTime);
 			// While accelerating, the result is an absolute speed read from the curve, not a
 			// change added to currentSpeed. This is why currentAccelerationTime must be resynced
-			// with GetCurrentValue whenever speed changes from outside the curve.
-			float acceleration = accelRate * (gears[gearIndex].maxVel - gears[gearIndex].minVel) + gears[gearIndex].minVel;
-			return acceleration;
+			// with GetCurrentAccelerationTime whenever speed changes from outside the curve.
+			return curveValue * (gears[gearIndex].maxVel - gears[gearIndex].minVel) + gears[gearIndex].minVel;
         }
         // Coasting loses one speed unit per second.
         return currentSpeed - Time.deltaTime;
@@ -431,7 +430,7 @@ public class PlayerCarControl : CarController {
 			removingTrafficCar = true;
 			// Stores the x offset so that Update keeps the player locked behind the removed car
 			// until RestartCar runs one second later.
-			dist = trafficCar.transform.position.x - transform.position.x;
+			removingCarOffsetX = trafficCar.transform.position.x - transform.position.x;
 			removingCar = trafficCar;
 			Invoke ("RestartCar", 1);
 			trafficCar.RemoveCar (true);
@@ -607,8 +606,7 @@ public class PlayerCarControl : CarController {
         }
         else if (turnToZero)
         {
-            var positive = turnValue > 0;
-            if (positive)
+            if (turnValue > 0)
             {
                 // Returns touch steering to centre at 3 units per second and then clears the flag.
                 turnValue -= Time.deltaTime * 3;
@@ -681,9 +679,9 @@ public class PlayerCarControl : CarController {
 
             if (braking)
             {
-                breakTime += Time.deltaTime;
-                if (breakTime > brakeController.timeToMax)
-                    breakTime = brakeController.timeToMax;
+                brakeTime += Time.deltaTime;
+                if (brakeTime > brakeController.timeToMax)
+                    brakeTime = brakeController.timeToMax;
                 currentSpeed = GetCurrentSpeed();
                 if (currentSpeed < gears[gearIndex].minVel)
                 {
@@ -740,7 +738,7 @@ public class PlayerCarControl : CarController {
 					// While locked to a removed car, the player copies its speed and keeps the
 					// same x gap.
 					currentSpeed = removingCar.currentSpeed;
-					transform.position = new Vector3(removingCar.transform.position.x - dist, transform.position.y, transform.position.z);
+					transform.position = new Vector3(removingCar.transform.position.x - removingCarOffsetX, transform.position.y, transform.position.z);
 				}
 				else
 				{
@@ -911,54 +909,54 @@ public class PlayerCarControl : CarController {
         {
             // Body roll limit grows with speed up to full maxRotLR at 100. Example: at 50 the
             // limit is half of maxRotLR.
-            var v = currentSpeed / 100f;
-            if (v > 1f)
-                v = 1f;
-            var l = carBody.transform.localEulerAngles;
-            if (l.z > 180f) l.z -= 360f;
+            var rollLimit = currentSpeed / 100f;
+            if (rollLimit > 1f)
+                rollLimit = 1f;
+            var rot = carBody.transform.localEulerAngles;
+            if (rot.z > 180f) rot.z -= 360f;
 
             if (turnValue > 0.1f)
             {
-                l.z -= Time.deltaTime * turnValue * maxRotLR / rotTimeLR;
-                if (l.z < -maxRotLR * v) l.z = -maxRotLR * v;
+                rot.z -= Time.deltaTime * turnValue * maxRotLR / rotTimeLR;
+                if (rot.z < -maxRotLR * rollLimit) rot.z = -maxRotLR * rollLimit;
             }
             else if (turnValue < -0.1f)
             {
-                l.z -= Time.deltaTime * turnValue * maxRotLR / rotTimeLR;
-                if (l.z > maxRotLR * v) l.z = maxRotLR * v;
+                rot.z -= Time.deltaTime * turnValue * maxRotLR / rotTimeLR;
+                if (rot.z > maxRotLR * rollLimit) rot.z = maxRotLR * rollLimit;
             }
-            carBody.transform.localEulerAngles = l;
+            carBody.transform.localEulerAngles = rot;
         }
         else
         {
-            var w = transform.localEulerAngles;
-            var l = carBody.transform.localEulerAngles;
-            if (l.z > 180f) l.z -= 360f;
-            if (l.z < 0)
+            var carRot = transform.localEulerAngles;
+            var rot = carBody.transform.localEulerAngles;
+            if (rot.z > 180f) rot.z -= 360f;
+            if (rot.z < 0)
             {
-                l.z += Time.deltaTime * maxRotLR / rotTimeLR * 0.7f;
-                if (l.z > 0) l.z = 0;
+                rot.z += Time.deltaTime * maxRotLR / rotTimeLR * 0.7f;
+                if (rot.z > 0) rot.z = 0;
             }
-            else if (l.z > 0)
+            else if (rot.z > 0)
             {
-                l.z -= Time.deltaTime * maxRotLR / rotTimeLR * 0.7f;
-                if (l.z < 0) l.z = 0;
+                rot.z -= Time.deltaTime * maxRotLR / rotTimeLR * 0.7f;
+                if (rot.z < 0) rot.z = 0;
             }
 
-            // w is a copy of the car's rotation that is never written back, so only the roll of
+            // carRot is a copy of the car's rotation that is never written back, so only the roll of
             // the body returns to centre here.
-            if (w.y < 90)
+            if (carRot.y < 90)
             {
-                w.y += Time.deltaTime * maxCarRot / rotTimeLR * 0.7f;
-                if (w.y > 90) w.y = 90;
+                carRot.y += Time.deltaTime * maxCarRot / rotTimeLR * 0.7f;
+                if (carRot.y > 90) carRot.y = 90;
             }
-            else if (w.y > 90)
+            else if (carRot.y > 90)
             {
-                w.y -= Time.deltaTime * maxCarRot / rotTimeLR * 0.7f;
-                if (w.y < 90) w.y = 90;
+                carRot.y -= Time.deltaTime * maxCarRot / rotTimeLR * 0.7f;
+                if (carRot.y < 90) carRot.y = 90;
 
             }
-            carBody.transform.localEulerAngles = l;
+            carBody.transform.localEulerAngles = rot;
         }
     }
 
