@@ -37,8 +37,6 @@ public class AvatarsCache : MonoBehaviour
 
 	public Texture2D GetAvatar(string userId)
 	{
-		Texture2D tex = _Avatars.FirstOrDefault(a => a.name == userId);
-
-		return tex;
+		return _Avatars.FirstOrDefault(a => a.name == userId);
 	}
 }

@@ -53,13 +53,13 @@ public class FieldUI : MonoBehaviour
 		name_txt.text = playername + (score > 0? " - " + score.ToString(): string.Empty);
 	}
 
-	public void Select(bool enabled)
+	public void Select(bool selected)
 	{
-		selection.SetActive (enabled);
+		selection.SetActive (selected);
 		// The collider follows selection, so only the selected row receives taps.
-		GetComponent <BoxCollider>().enabled = enabled;
+		GetComponent <BoxCollider>().enabled = selected;
 		
-		name_txt.color = enabled? Color.white : new Color(0.88f,0.51f,0.07f);
+		name_txt.color = selected? Color.white : new Color(0.88f,0.51f,0.07f);
 	}
 
 	public void UpdateAvatar(Texture2D image)

@@ -70,7 +70,7 @@ public class GPSManager : MonoBehaviour
     /// Stays in 0..2. Next and Previous wrap it, and it picks the UI page, the cache slot and the
     /// "lastWeek"/"currentWeek" keys.
     /// </summary>
-    int currenLeaderboardIndex;
+    int currentLeaderboardIndex;
     public static GPSManager instance;
     public static string token;
     [SerializeField]float _TimeOut = 10;
@@ -115,17 +115,17 @@ public class GPSManager : MonoBehaviour
         _IsUpdatingLeaderboard = true;
 
         if (leaderboardType == LeaderboardType.Current)
-            leaderboardType = (LeaderboardType)currenLeaderboardIndex;
+            leaderboardType = (LeaderboardType)currentLeaderboardIndex;
 
         string leaderboardID = GetLeaderboardID(leaderboardType);
 
-        currenLeaderboardIndex = (int)leaderboardType;
+        currentLeaderboardIndex = (int)leaderboardType;
 
-        LeaderboardUI.instance.SelectPage(currenLeaderboardIndex);
+        LeaderboardUI.instance.SelectPage(currentLeaderboardIndex);
 
-        if (!string.IsNullOrEmpty(currentScores[currenLeaderboardIndex]))
+        if (!string.IsNullOrEmpty(currentScores[currentLeaderboardIndex]))
         {
-            RetrieveLeaderboard(currentScores[currenLeaderboardIndex]);
+            RetrieveLeaderboard(currentScores[currentLeaderboardIndex]);
 
             return;
         }
@@ -292,7 +292,7 @@ public class GPSManager : MonoBehaviour
             scores += string.Format("{0};{1};{2};{3}_", Uri.EscapeDataString(score.ID).Replace("_", "%5F"), Uri.EscapeDataString(score.Name).Replace("_", "%5F"), score.Rank,score.Score);
         }
 
-        currentScores[currenLeaderboardIndex] = scores;
+        currentScores[currentLeaderboardIndex] = scores;
     }
 
     /// <summary>
@@ -387,10 +387,10 @@ public class GPSManager : MonoBehaviour
         if (_IsUpdatingLeaderboard)
             return;
 
-        currenLeaderboardIndex++;
+        currentLeaderboardIndex++;
 
-        if (currenLeaderboardIndex > 2)
-            currenLeaderboardIndex = 0;
+        if (currentLeaderboardIndex > 2)
+            currentLeaderboardIndex = 0;
 
         if (_IsCurrentWeekShown)
             ShowLeaderboards();
@@ -404,10 +404,10 @@ public class GPSManager : MonoBehaviour
         if (_IsUpdatingLeaderboard)
             return;
 
-        currenLeaderboardIndex--;
+        currentLeaderboardIndex--;
 
-        if (currenLeaderboardIndex < 0)
-            currenLeaderboardIndex = 2;
+        if (currentLeaderboardIndex < 0)
+            currentLeaderboardIndex = 2;
 
         if (_IsCurrentWeekShown)
             ShowLeaderboards();
@@ -455,11 +455,11 @@ public class GPSManager : MonoBehaviour
 
         string[] scores = scoresPref.Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
 
-        foreach(string str in scores)
+        foreach(string row in scores)
         {
-            string[] score = str.Split(new char[] {';'});
+            string[] fields = row.Split(new char[] {';'});
 
-            usersScores.Add(new UserScore(Uri.UnescapeDataString(score[0]), Uri.UnescapeDataString(score[1]), int.Parse(score[2]), int.Parse(score[3])));
+            usersScores.Add(new UserScore(Uri.UnescapeDataString(fields[0]), Uri.UnescapeDataString(fields[1]), int.Parse(fields[2]), int.Parse(fields[3])));
         }
 
         for (int i = 0; i < usersScores.Count; i++)
@@ -484,9 +484,9 @@ public class GPSManager : MonoBehaviour
     public void RetrieveLeaderboards(LeaderboardType type = LeaderboardType.Current)
     {
         if (type == LeaderboardType.Current)
-            type = (LeaderboardType)currenLeaderboardIndex;
+            type = (LeaderboardType)currentLeaderboardIndex;
 
-        currenLeaderboardIndex = (int)type;
+        currentLeaderboardIndex = (int)type;
 
         // Stored in the invariant culture, so a change of the device's language reads it the same.
         // With nothing stored it yields MinValue, which skips the rollover.
@@ -501,11 +501,11 @@ public class GPSManager : MonoBehaviour
             }
         }
 
-        string current = PlayerPrefs.GetString("lastWeek" + currenLeaderboardIndex, string.Empty);
+        string lastWeek = PlayerPrefs.GetString("lastWeek" + currentLeaderboardIndex, string.Empty);
 
-        LeaderboardUI.instance.SelectPage(currenLeaderboardIndex);
+        LeaderboardUI.instance.SelectPage(currentLeaderboardIndex);
 
-        RetrieveLeaderboard(current);
+        RetrieveLeaderboard(lastWeek);
     }
 
     /// <summary>

@@ -114,9 +114,9 @@ public class LeaderboardUI : MonoBehaviour {
 	/// Passing false shows the loader instead of the list; reconnect and timeout are always hidden
 	/// here.
 	/// </summary>
-	public void ShowContainer(bool enabled = true){
-		_Container.SetActive(enabled);
-		_Loader.SetActive(!enabled);
+	public void ShowContainer(bool visible = true){
+		_Container.SetActive(visible);
+		_Loader.SetActive(!visible);
 		_Reconnect.SetActive(false);
 		_Timeout.SetActive(false);
 	}
