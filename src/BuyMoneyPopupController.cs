@@ -3,7 +3,7 @@ using UnityEngine;
 public class BuyMoneyPopupController : MonoBehaviour
 {
 
-    ShopManager.PurchaseType purchaseType;
+    ShopManager.PurchaseType purchaseType1;
     ShopManager.PurchaseType purchaseType2;
 
     public TextMesh price1;
@@ -31,18 +31,18 @@ public class BuyMoneyPopupController : MonoBehaviour
     public void SetMoney(int moneyCount)
     {
         money.text = "You need " + moneyCount.ToString();
-        int random1 = TSVManager.instance.PopupPurchaseType(1);
-        int random2 = TSVManager.instance.PopupPurchaseType(2);
-        purchaseType = (ShopManager.PurchaseType)random1;
-        purchaseType2 = (ShopManager.PurchaseType)random2;
+        int offerType1 = TSVManager.instance.PopupPurchaseType(1);
+        int offerType2 = TSVManager.instance.PopupPurchaseType(2);
+        purchaseType1 = (ShopManager.PurchaseType)offerType1;
+        purchaseType2 = (ShopManager.PurchaseType)offerType2;
 
-        buttonRenderer1.material.mainTexture = texture[random1];
-        reward1.text = ShopManager.instance.GetReward(purchaseType).ToString();
-        price1.text = ShopManager.instance.GetPrice(purchaseType);
+        buttonRenderer1.material.mainTexture = texture[offerType1];
+        reward1.text = ShopManager.instance.GetReward(purchaseType1).ToString();
+        price1.text = ShopManager.instance.GetPrice(purchaseType1);
         // The label id is cast directly to a flag type, so config values must match that enum.
         _Flag1.SetFlag((FlagToggle.FlagType)TSVManager.instance.PopupLabelID(1));
 
-        buttonRenderer2.material.mainTexture = texture[random2];
+        buttonRenderer2.material.mainTexture = texture[offerType2];
         reward2.text = ShopManager.instance.GetReward(purchaseType2).ToString();
         price2.text = ShopManager.instance.GetPrice(purchaseType2);
         _Flag2.SetFlag((FlagToggle.FlagType)TSVManager.instance.PopupLabelID(2));
@@ -54,7 +54,7 @@ public class BuyMoneyPopupController : MonoBehaviour
 		SwrveEventsHelper.Instance.SendNotEnoughCashEvent(SwrveEventsHelper.PopupName.cash_buy);
         // The analytics name is built from the purchase type cast to PurchaseName, so both enums
         // must line up by value.
-        ShopManager.instance.Buy(purchaseType, string.Format("shop.{0}", (SwrveEventsHelper.PurchaseName)purchaseType), "Iap.Popup1");
+        ShopManager.instance.Buy(purchaseType1, string.Format("shop.{0}", (SwrveEventsHelper.PurchaseName)purchaseType1), "Iap.Popup1");
         // Closes the popup right after starting the purchase, without waiting for its result.
         MenuController.instance.BuyMoneyPopupBack(false);
 		gameObject.SetActive(false);

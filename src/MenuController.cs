@@ -58,7 +58,7 @@ public class MenuController : MonoBehaviour
 	public static System.Action fromPushAction;
 	public static bool BlockUI = false;
 	
-	private float moneyStartLocalPosition;
+	private float moneyStartLocalX;
 
 	void Awake()
 	{
@@ -73,7 +73,7 @@ public class MenuController : MonoBehaviour
 		SwrveComponent.Instance.SDK.NamedEvent("navigation.main_menu.enter", null);
 		TimeManager.instance.UpdateResetTime(resetTime);
 		
-		moneyStartLocalPosition = money.transform.localPosition.x;
+		moneyStartLocalX = money.transform.localPosition.x;
 		
 		// firstTime is static, so it survives scene reloads; only the first menu load in a session
 		// checks the daily bonus, later loads may show an interstitial instead.
@@ -485,7 +485,7 @@ public class MenuController : MonoBehaviour
 			buttonBack.SetActive(false);
 			LeaderboardUI.instance.SlideIn(1);
 		}
-		money.transform.localPosition = new Vector3(moneyStartLocalPosition, money.transform.localPosition.y, money.transform.localPosition.z);
+		money.transform.localPosition = new Vector3(moneyStartLocalX, money.transform.localPosition.y, money.transform.localPosition.z);
 		Global.noAds = false;
 		SetBackAction();
 	}
@@ -661,19 +661,19 @@ public class MenuController : MonoBehaviour
 	/// <summary>
 	/// Credits a fixed 800 regardless of the amount passed in, and only for a video that succeeded.
 	/// </summary>
-	void OnV4VCResult(bool succes, string name, int amount)
+	void OnV4VCResult(bool success, string name, int amount)
 	{
-		if (!succes)
+		if (!success)
 		{
 			return;
 		}
-		int amount2 = 800;
+		int reward = 800;
 		
-		ShopManager.instance.CreditBalance(amount2, string.Empty, 0.0D );
+		ShopManager.instance.CreditBalance(reward, string.Empty, 0.0D );
 		
 		UpdateMoney();
 		string popupText = "CONGRATULATIONS!\nYOU HAVE WON ";
-		popupText += amount2;
+		popupText += reward;
 		popupText += " CASH";
 		ShowOneButtonPopup(popupText, "BACK", CloseOneButtonPopup);
 	}
@@ -684,12 +684,12 @@ public class MenuController : MonoBehaviour
 		SetBackAction();
 	}
 	
-	public void ShowBuyMoneyPopup ( int money, EmptyDelegate onCancel = null )
+	public void ShowBuyMoneyPopup ( int moneyCount, EmptyDelegate onCancel = null )
 	{
 		SwrveEventsHelper.Instance.SendNotEnoughCashEvent(SwrveEventsHelper.PopupName.cash);
 		Global.noAds = true;
 		buyMoneyPopupController.gameObject.SetActive(true);
-		buyMoneyPopupController.SetMoney(money);
+		buyMoneyPopupController.SetMoney(moneyCount);
 		// onCancel may be null; adding BuyMoneyPopupBack still gives a valid handler, which runs
 		// onCancel once as it closes the popup.
 		backAction = onCancel;
@@ -719,10 +719,10 @@ public class MenuController : MonoBehaviour
 		SetBackAction();
 	}
 	
-	public void ShowBuyPopup(string name, float price, EmptyDelegate completeAction, EmptyDelegate cancelAction)
+	public void ShowBuyPopup(string itemName, float price, EmptyDelegate completeAction, EmptyDelegate cancelAction)
 	{
 		popupBuy.gameObject.SetActive(true);
-		popupBuy.SetTexts(name, price.ToString());
+		popupBuy.SetTexts(itemName, price.ToString());
 		backAction = BuyPopupBack;
 		buyPopupCancel = cancelAction;
 		buyConfirmAction = completeAction;

@@ -25,15 +25,15 @@ public class PackPopupController : MonoBehaviour {
 			// The store item id is built as "StarterPack_" plus the pack ID, e.g. ID 2 gives
 			// "StarterPack_2".
 			_Price.text = "BUY " + ShopManager.instance.GetPrice("StarterPack_" + StarterPack.CurrentPack.ID);
-			_CarIcon.sprite = CarsData.instance.cars[(int)StarterPack.CurrentPack.CarOrder].carSprite;
+			_CarIcon.sprite = CarsData.instance.cars[StarterPack.CurrentPack.CarOrder].carSprite;
 			_LifeAmount.text = StarterPack.CurrentPack.ExtraLife.ToString();
 			_ExtraLife.SetActive(StarterPack.CurrentPack.ExtraLife > 0);
 			_CashAmount.text = StarterPack.CurrentPack.CashAmount.ToString();
 			_NoAds.SetActive(StarterPack.CurrentPack.NoAds != 0);
 			_DoubleCash.SetActive(StarterPack.CurrentPack.DoubleCash != 0);
-			_Speeding.SetActive(StarterPack.CurrentPack.SpeedingBonus > 0f);
-			_NearMiss.SetActive(StarterPack.CurrentPack.NearMissBonus > 0f);
-			_WrongWay.SetActive(StarterPack.CurrentPack.WrongWayBonus > 0f);
+			_Speeding.SetActive(StarterPack.CurrentPack.SpeedingBonus > 0);
+			_NearMiss.SetActive(StarterPack.CurrentPack.NearMissBonus > 0);
+			_WrongWay.SetActive(StarterPack.CurrentPack.WrongWayBonus > 0);
 		}
 	}
 
@@ -47,7 +47,7 @@ public class PackPopupController : MonoBehaviour {
 	public void Show(){
 		gameObject.SetActive(true);
 		previousBackAction = MenuController.instance.backAction;
-		MenuController.instance.backAction = new MenuController.EmptyDelegate(Hide);
+		MenuController.instance.backAction = Hide;
 	}
 
 	public void SetBonuses(int livesAmount, bool noAds, bool doubleCash, bool wrongWay, bool nearMiss, bool speeding){

@@ -219,13 +219,11 @@ public class StarterPack : MonoBehaviour
     {
         Vector3 currPos = trans.localPosition;
         float to = currPos.x + delta;
-        float step = 0;
 
         // Eases toward the target, covering the remaining distance in proportion to time, and
         // stops within 1 unit.
         while( Mathf.Abs( currPos.x - to ) > 1  ) {
-            step = ( to - currPos.x ) / time * Time.deltaTime;
-            currPos.x += step;
+            currPos.x += ( to - currPos.x ) / time * Time.deltaTime;
             trans.localPosition = currPos;
 
             yield return null;
