@@ -106,12 +106,12 @@ public class AdColonyInstantVideo : MonoBehaviour
 		isMoving = false;
 		if (shown)
 		{
-			ShineAdColony[] shine = GetComponentsInChildren<ShineAdColony>();
-			for (int i = 0; i < shine.Length; i++)
+			ShineAdColony[] shines = GetComponentsInChildren<ShineAdColony>();
+			for (int i = 0; i < shines.Length; i++)
 			{
-				if (!shine[i].started)
+				if (!shines[i].started)
 				{
-					shine[i].StartShining();
+					shines[i].StartShining();
 				}
 			}
 		}
@@ -145,11 +145,11 @@ public class AdColonyInstantVideo : MonoBehaviour
 	}
 	void getMoney()
 	{
-		int needToGet = 9999999;
-		ShopManager.instance.CreditBalance (needToGet);
+		int reward = 9999999;
+		ShopManager.instance.CreditBalance (reward);
 		MenuController.instance.UpdateMoney ();
 		string message = "CONGRATULATIONS!\nYOU HAVE WON ";
-		message += needToGet;
+		message += reward;
 		message += " CASH";
 		MenuController.instance.ShowOneButtonPopup (message, "BACK", MenuController.instance.CloseOneButtonPopup);
 	}

@@ -6,16 +6,16 @@ public class AnalyticsAutoPing : MonoBehaviour
     // How often to ping analytics.
     public float pingInterval = 5f;
 
-    private float timepassed;
+    private float timePassed;
 
     private void Update()
     {
-        timepassed += Time.deltaTime;
+        timePassed += Time.deltaTime;
 
-        if (timepassed > pingInterval)
+        if (timePassed > pingInterval)
         {
             // Zeroing drops the overshoot, so gaps run slightly over pingInterval.
-            timepassed = 0f;
+            timePassed = 0f;
             // With pingInterval 5 the label reads "autoHit_5s".
             Analytics.gua.sendEventHit("AutoPing", "autoHit_" + pingInterval + "s", null, -1);
         }

@@ -9,11 +9,11 @@ public class Loader : MonoBehaviour
 {
     public GameObject wheelObject;
     public GameObject loaderObject;
-    private bool rollit = false;
+    private bool spinWheel = false;
 
     public float adLoadTimeout = 20f;
 
-    bool brik = false;
+    bool privacyClosed = false;
 
     float speed = 200f;
     
@@ -84,8 +84,8 @@ public class Loader : MonoBehaviour
     /// </summary>
     private IEnumerator Load()
     {
-        rollit = true;
-        while (!brik)
+        spinWheel = true;
+        while (!privacyClosed)
             yield return null;
 
         AsyncOperation asyncOp = Application.LoadLevelAsync("MainMenu");
@@ -138,7 +138,7 @@ public class Loader : MonoBehaviour
 
     void OnClose(bool b)
     {
-        brik = true;
+        privacyClosed = true;
     }
 
     private void OnDestroy()
@@ -149,7 +149,7 @@ public class Loader : MonoBehaviour
 
     private void Update()
     {
-        if (rollit)
+        if (spinWheel)
         {
             Vector3 euler = wheelObject.transform.localEulerAngles;
             euler.z -= speed * Time.deltaTime;

@@ -42,14 +42,14 @@ public class NetworkCheckerAndroid : MonoBehaviour
         // only registers again.
         if (_pluginInstance == null)
         {
-            AndroidJavaClass _pluginClass = new AndroidJavaClass("com.tb.connectiontypecheck.MainActivity");
-            _pluginClass.CallStatic("prepareInstance");
+            AndroidJavaClass pluginClass = new AndroidJavaClass("com.tb.connectiontypecheck.MainActivity");
+            pluginClass.CallStatic("prepareInstance");
 
             yield return null;
 
             // Polls once per frame until the plugin returns an instance. There is no timeout, so
             // this coroutine waits indefinitely if getInstance keeps returning null.
-            while ((_pluginInstance = _pluginClass.CallStatic<AndroidJavaObject>("getInstance")) == null)
+            while ((_pluginInstance = pluginClass.CallStatic<AndroidJavaObject>("getInstance")) == null)
                 yield return null;
 
             _pluginInstance.Call("init");

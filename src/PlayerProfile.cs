@@ -23,7 +23,7 @@ public class PlayerProfile : MonoBehaviour {
 
 	private bool _Initialized;
 
-	private MenuController.EmptyDelegate backAction;
+	private MenuController.EmptyDelegate previousBackAction;
 
 	/// <summary>
 	/// Takes over the back action until HideProfile puts the saved one back.
@@ -32,8 +32,8 @@ public class PlayerProfile : MonoBehaviour {
 		if(!_Initialized){
 			Init();
 		}
-		backAction = MenuController.instance.backAction;
-		MenuController.instance.backAction = new MenuController.EmptyDelegate(HideProfile);
+		previousBackAction = MenuController.instance.backAction;
+		MenuController.instance.backAction = HideProfile;
 		UpdateProfile();
 	}
 
@@ -76,7 +76,7 @@ public class PlayerProfile : MonoBehaviour {
 	}
 
 	private void HideProfile(){
-		MenuController.instance.backAction = backAction;
+		MenuController.instance.backAction = previousBackAction;
 		gameObject.SetActive(false);
 	}
 

@@ -143,7 +143,7 @@ public class ScoreWindow : MonoBehaviour
                 // second of sound, e.g. 300 coins over a 1.5 s clip gives 200 per second. A zero
                 // total gives speed 0, but the total phase still ends on its first frame because 0
                 // >= 0.
-                speed = (float)totalMoneyCount / (float)SoundManager.instance.GetCoinSoundLength();
+                speed = (float)totalMoneyCount / SoundManager.instance.GetCoinSoundLength();
 
                 SoundManager.instance.PlayCoinSound();
             }

@@ -12,8 +12,7 @@ public class ShowResultsOrVideo : MonoBehaviour {
 
 
 	public void Show(){
-		bool video = CheckRacesCountAndShowVideo();
-		if(!video){
+		if(!CheckRacesCountAndShowVideo()){
 			ShowResults();
 		}
 	}

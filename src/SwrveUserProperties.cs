@@ -17,7 +17,7 @@ public static class SwrveUserProperties
 	private static int[] s_RacesRestartLast10;
 	private static int[] s_RacesQuitLast10;
 
-	private static int s_RacesFisnishedInSession = 0;
+	private static int s_RacesFinishedInSession = 0;
 	private static int s_RacesRestartInSession = 0;
 	private static int s_RacesQuitInSession = 0;
 	private static int s_RacesFinishedTotal = 0;
@@ -57,7 +57,7 @@ public static class SwrveUserProperties
 		InitTotalValues();
 
 		s_RacesInSession++;
-		s_RacesFisnishedInSession++;
+		s_RacesFinishedInSession++;
 		s_RacesFinishedTotal++;
 		
 		// The counter is advanced before writing, so it points at the slot just written. It wraps
@@ -158,9 +158,9 @@ public static class SwrveUserProperties
 		
 		// If the last car is already unlocked, the scan starts at index 1. Otherwise it starts at
 		// the highest unlocked index. Only cars not yet available can win.
-		int end = CarsData.HighestUnlocked == CarsData.carsInfo.Length - 1 ? 1 : CarsData.HighestUnlocked;
+		int start = CarsData.HighestUnlocked == CarsData.carsInfo.Length - 1 ? 1 : CarsData.HighestUnlocked;
 		
-		for (int i = end; i < CarsData.carsInfo.Length; i++)
+		for (int i = start; i < CarsData.carsInfo.Length; i++)
 		{
 			if (!CarsData.carsInfo[i].available && CarsData.carsInfo[i].displayDuration > maxDisplayDuration)
 			{
@@ -246,7 +246,7 @@ public static class SwrveUserProperties
 
 		dict.Add("races_played_total", Global.RacesPlayed.ToString());
 
-		dict.Add("races_fisnished_session", s_RacesFisnishedInSession.ToString());
+		dict.Add("races_fisnished_session", s_RacesFinishedInSession.ToString());
 		dict.Add("races_restart_session", s_RacesRestartInSession.ToString());
 		dict.Add("races_quit_session", s_RacesQuitInSession.ToString());
 
@@ -255,7 +255,7 @@ public static class SwrveUserProperties
 		dict.Add("races_quit_lifetime", s_RacesQuitTotal.ToString());
 
 		// Finished share of all counted races. Example: 3 finished, 1 restart and 1 quit give 0.6.
-		dict.Add("races _finished_rate_session", 	((float)s_RacesFisnishedInSession/(float)(s_RacesFisnishedInSession+s_RacesRestartInSession+s_RacesQuitInSession)).ToString());
+		dict.Add("races _finished_rate_session", 	((float)s_RacesFinishedInSession/(float)(s_RacesFinishedInSession+s_RacesRestartInSession+s_RacesQuitInSession)).ToString());
 		dict.Add("races _finished_rate_lifetime",	((float)s_RacesFinishedTotal/(float)(s_RacesFinishedTotal+s_RacesRestartTotal+s_RacesQuitTotal)).ToString());
 
 		// Each last-ten slot holds a single 1, so the divisor is the number of the last ten races

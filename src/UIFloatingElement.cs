@@ -8,7 +8,7 @@ public class UIFloatingElement : MonoBehaviour
     public Camera cam;
     public UIFloatSide side;
     public UIFloatType type;
-    private float designLimit = 1.7777f;
+    private float designAspect = 1.7777f;
 
     public enum UIFloatSide
     {
@@ -38,15 +38,15 @@ public class UIFloatingElement : MonoBehaviour
         if (type == UIFloatType.Relative)
         {
             float dir = (side == UIFloatSide.Left) ? -1 : 1;
-            float shift = UIRange * dir;
+            float shift = ScreenAspect * dir;
             // Relative moves the element by the gap between the actual aspect and the 16:9 design
             // aspect, scaled by the camera size.
-            pos.x = transform.localPosition.x + (-designLimit * dir + shift) * cam.orthographicSize;
+            pos.x = transform.localPosition.x + (-designAspect * dir + shift) * cam.orthographicSize;
         }
         else
         {
             // Proportional scales x by the ratio of actual to design aspect.
-            pos.x = transform.localPosition.x / designLimit * UIRange;
+            pos.x = transform.localPosition.x / designAspect * ScreenAspect;
         }
 
         transform.localPosition = pos;
@@ -54,7 +54,7 @@ public class UIFloatingElement : MonoBehaviour
         Destroy(this);
     }
 
-    private float UIRange
+    private float ScreenAspect
     {
         get 
         { 
