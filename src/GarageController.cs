@@ -158,7 +158,7 @@ public class GarageController : MonoBehaviour
 		// A single button stays exactly on the centre.
 		if (this.colorButtons.Length > 1)
 		{
-			posX -= (float)this.colorButtons.Length * 0.5f * (110f + this.buttonDistance);
+			posX -= this.colorButtons.Length * 0.5f * (110f + this.buttonDistance);
 		}
 		for (int i = 0; i < this.colorButtons.Length; i++)
 		{
@@ -241,17 +241,17 @@ public class GarageController : MonoBehaviour
 		}
 		this.colorToBuy = colorButton;
 		// Enough cash opens a confirm popup. Cancelling reverts to the last owned colour.
-		if (ShopManager.instance.GetMoney() >= (decimal)colorButton.price)
+		if (ShopManager.instance.GetMoney() >= colorButton.price)
 		{
 			SwrveEventsHelper.Instance.UpdatePurchasePayload(string.Empty, this.ItemName("Paint" + (this.selectedColorIndex + 1)));
-			MenuController.instance.ShowBuyPopup("buy this color", (float)colorButton.price, new MenuController.EmptyDelegate(this.BuyColor), new MenuController.EmptyDelegate(this.SelectLastColor));
+			MenuController.instance.ShowBuyPopup("buy this color", colorButton.price, this.BuyColor, this.SelectLastColor);
 			return;
 		}
 		// The money is truncated before subtracting. With price 500 and money 320.75, needCash is
 		// 500 - 320 = 180.
 		int needCash = colorButton.price - (int)ShopManager.instance.GetMoney();
 		SwrveEventsHelper.Instance.UpdateNotEnoughCashPayload(this.ItemName("Paint" + this.selectedColorIndex), needCash);
-		MenuController.instance.ShowBuyMoneyPopup(needCash, new MenuController.EmptyDelegate(this.SelectLastColor));
+		MenuController.instance.ShowBuyMoneyPopup(needCash, this.SelectLastColor);
 	}
 
 	/// <summary>
@@ -260,7 +260,7 @@ public class GarageController : MonoBehaviour
 	/// </summary>
 	public void BuyColor()
 	{
-		if (!CarsData.carsInfo[GarageController.selectedCarIndex].colors[this.selectedColorIndex] && ShopManager.instance.DebitBalance((decimal)this.colorToBuy.price))
+		if (!CarsData.carsInfo[GarageController.selectedCarIndex].colors[this.selectedColorIndex] && ShopManager.instance.DebitBalance(this.colorToBuy.price))
 		{
 			// The slot is found by the button's position in colorButtons, not by its id.
 			int colorIndex = Array.IndexOf<ColorButton>(this.colorButtons, this.colorToBuy);
@@ -285,7 +285,7 @@ public class GarageController : MonoBehaviour
 			return;
 		}
 		this.selectedColorIndex = colorIndex;
-		this.colorBorder.transform.position = new Vector3(this.colorButtons[this.selectedColorIndex].transform.position.x, this.colorButtons[this.selectedColorIndex].transform.position.y, this.colorButtons[this.selectedColorIndex].transform.position.z);
+		this.colorBorder.transform.position = this.colorButtons[this.selectedColorIndex].transform.position;
 		if (buy)
 		{
 			// A saved colour is also the one that cancelling a later preview reverts to.
@@ -308,7 +308,7 @@ public class GarageController : MonoBehaviour
 			return;
 		}
 		this.selectedColorIndex = Array.IndexOf<ColorButton>(this.colorButtons, colorButton);
-		this.colorBorder.transform.position = new Vector3(this.colorButtons[this.selectedColorIndex].transform.position.x, this.colorButtons[this.selectedColorIndex].transform.position.y, this.colorButtons[this.selectedColorIndex].transform.position.z);
+		this.colorBorder.transform.position = this.colorButtons[this.selectedColorIndex].transform.position;
 		CarsData.carsInfo[GarageController.selectedCarIndex].color = this.selectedColorIndex;
 		CarsData.carsInfo[GarageController.selectedCarIndex].Save();
 		this.ShowBuyPlayButton();
@@ -325,10 +325,10 @@ public class GarageController : MonoBehaviour
 		if (CarsData.carsInfo[GarageController.selectedCarIndex].speed < TSVManager.instance.GetSpeedUpgradesCount(GarageController.selectedCarIndex))
 		{
 			int speedUpgradePrice = TSVManager.instance.GetSpeedUpgradePrice(GarageController.selectedCarIndex, CarsData.carsInfo[GarageController.selectedCarIndex].speed);
-			if (ShopManager.instance.GetMoney() >= (decimal)speedUpgradePrice)
+			if (ShopManager.instance.GetMoney() >= speedUpgradePrice)
 			{
 				SwrveEventsHelper.Instance.UpdatePurchasePayload(string.Empty, this.ItemName("Speed" + (GarageController.CurrentCarInfo.speed + 1)));
-				MenuController.instance.ShowBuyPopup("upgrade speed", (float)speedUpgradePrice, new MenuController.EmptyDelegate(this.UpgradeSpeed), null);
+				MenuController.instance.ShowBuyPopup("upgrade speed", speedUpgradePrice, this.UpgradeSpeed, null);
 				return;
 			}
 			int needCash = speedUpgradePrice - (int)ShopManager.instance.GetMoney();
@@ -341,14 +341,14 @@ public class GarageController : MonoBehaviour
 	/// Analytics item name. For car index 2 named Rally with suffix Speed1 the result is
 	/// "2_Rally_3Speed1", so it holds both the 0-based and the 1-based index.
 	/// </summary>
-	public string ItemName(string sufix)
+	public string ItemName(string suffix)
 	{
 		return string.Format("{0}_{1}_{2}{3}", new object[]
 		{
 			GarageController.selectedCarIndex,
 			GarageController.CurrentCarInfo.name,
 			GarageController.selectedCarIndex + 1,
-			sufix
+			suffix
 		});
 	}
 
@@ -359,13 +359,13 @@ public class GarageController : MonoBehaviour
 	private void UpgradeSpeed()
 	{
 		int speedUpgradePrice = TSVManager.instance.GetSpeedUpgradePrice(GarageController.selectedCarIndex, CarsData.carsInfo[GarageController.selectedCarIndex].speed);
-		if (ShopManager.instance.DebitBalance((decimal)speedUpgradePrice))
+		if (ShopManager.instance.DebitBalance(speedUpgradePrice))
 		{
 			MenuController.instance.UpdateMoney();
 			CarsData.carsInfo[GarageController.selectedCarIndex].speed++;
 			CarsData.carsInfo[GarageController.selectedCarIndex].Save();
-			SwrveComponent.Instance.SDK.Purchase(this.ItemName("Speed" + CarsData.carsInfo[GarageController.selectedCarIndex].speed), SwrveEventsHelper.Currency, (float)speedUpgradePrice, 1);
-			this.UpdateUpgradeButotns();
+			SwrveComponent.Instance.SDK.Purchase(this.ItemName("Speed" + CarsData.carsInfo[GarageController.selectedCarIndex].speed), SwrveEventsHelper.Currency, speedUpgradePrice, 1);
+			this.UpdateUpgradeButtons();
 			this.UpdateStatistic();
 			SwrveUserProperties.UpdateCarUpgrades();
 		}
@@ -376,10 +376,10 @@ public class GarageController : MonoBehaviour
 		if (CarsData.carsInfo[GarageController.selectedCarIndex].brake < TSVManager.instance.GetBrakingUpgradesCount(GarageController.selectedCarIndex))
 		{
 			int brakingUpgradePrice = TSVManager.instance.GetBrakingUpgradePrice(GarageController.selectedCarIndex, CarsData.carsInfo[GarageController.selectedCarIndex].brake);
-			if (ShopManager.instance.GetMoney() >= (decimal)brakingUpgradePrice)
+			if (ShopManager.instance.GetMoney() >= brakingUpgradePrice)
 			{
 				SwrveEventsHelper.Instance.UpdatePurchasePayload(string.Empty, this.ItemName("Braking" + (GarageController.CurrentCarInfo.brake + 1)));
-				MenuController.instance.ShowBuyPopup("upgrade braking", (float)brakingUpgradePrice, new MenuController.EmptyDelegate(this.UpgradeBrake), null);
+				MenuController.instance.ShowBuyPopup("upgrade braking", brakingUpgradePrice, this.UpgradeBrake, null);
 				return;
 			}
 			int needCash = brakingUpgradePrice - (int)ShopManager.instance.GetMoney();
@@ -391,13 +391,13 @@ public class GarageController : MonoBehaviour
 	private void UpgradeBrake()
 	{
 		int brakingUpgradePrice = TSVManager.instance.GetBrakingUpgradePrice(GarageController.selectedCarIndex, CarsData.carsInfo[GarageController.selectedCarIndex].brake);
-		if (ShopManager.instance.DebitBalance((decimal)brakingUpgradePrice))
+		if (ShopManager.instance.DebitBalance(brakingUpgradePrice))
 		{
 			MenuController.instance.UpdateMoney();
 			CarsData.carsInfo[GarageController.selectedCarIndex].brake++;
 			CarsData.carsInfo[GarageController.selectedCarIndex].Save();
-			SwrveComponent.Instance.SDK.Purchase(this.ItemName("Braking" + CarsData.carsInfo[GarageController.selectedCarIndex].brake), SwrveEventsHelper.Currency, (float)brakingUpgradePrice, 1);
-			this.UpdateUpgradeButotns();
+			SwrveComponent.Instance.SDK.Purchase(this.ItemName("Braking" + CarsData.carsInfo[GarageController.selectedCarIndex].brake), SwrveEventsHelper.Currency, brakingUpgradePrice, 1);
+			this.UpdateUpgradeButtons();
 			this.UpdateStatistic();
 			SwrveUserProperties.UpdateCarUpgrades();
 		}
@@ -417,12 +417,12 @@ public class GarageController : MonoBehaviour
 			string itemName = this.ItemName("Life" + (GarageController.CurrentCarInfo.lives + 1));
 			ShopManager.instance.InitSwrveReportData(itemName, 0);
 			SwrveEventsHelper.Instance.UpdatePurchasePayload(string.Format("car{0}.life{1}", GarageController.selectedCarIndex, GarageController.CurrentCarInfo.lives + 1), itemName);
-			PurchasableItem purchasableItemById = Unibiller.GetPurchasableItemById(key);
+			PurchasableItem lifeItem = Unibiller.GetPurchasableItemById(key);
 			// Handlers are attached for this one purchase. Both callbacks detach both handlers, so
 			// a later purchase does not run them again.
 			Unibiller.onPurchaseCompleteEvent += new Action<PurchaseEvent>(this.LifeBought);
 			Unibiller.onPurchaseFailed += new Action<PurchaseFailedEvent>(this.LifeBuyingFailed);
-			Unibiller.initiatePurchase(purchasableItemById, string.Empty);
+			Unibiller.initiatePurchase(lifeItem, string.Empty);
 		}
 	}
 
@@ -434,7 +434,7 @@ public class GarageController : MonoBehaviour
 		GarageController.CurrentCarInfo.lives++;
 		GarageController.CurrentCarInfo.totalLives++;
 		GarageController.CurrentCarInfo.Save();
-		this.UpdateUpgradeButotns();
+		this.UpdateUpgradeButtons();
 		this._Extras.UpdateFields();
 		SwrveUserProperties.UpdateCarUpgrades();
 		ShopManager.instance.ReportPurchaseCompleteEvent(lifeUpgrade);
@@ -495,10 +495,8 @@ public class GarageController : MonoBehaviour
 		this._Pages[index].sprite = this._ActivePage;
 		GarageController.selectedCarIndex = index;
 		this.carDisplayName.text = CarsData.instance.cars[index].displayName;
-		string path = "Garage/";
-		path += CarsData.instance.cars[index].name;
-		GameObject original = Resources.Load<GameObject>(path);
-		this.selectedCar = UnityEngine.Object.Instantiate<GameObject>(original).GetComponent<GarageCar>();
+		GameObject carPrefab = Resources.Load<GameObject>("Garage/" + CarsData.instance.cars[index].name);
+		this.selectedCar = UnityEngine.Object.Instantiate<GameObject>(carPrefab).GetComponent<GarageCar>();
 		this.selectedCar.transform.parent = this.carsObject.transform;
 		// Fixed 60 degree yaw so each car opens at the same angle.
 		this.selectedCar.transform.localEulerAngles = new Vector3(0f, 60f, 0f);
@@ -530,7 +528,7 @@ public class GarageController : MonoBehaviour
 		this.padlock.SetActive(!CarsData.carsInfo[index].available);
 		this.carPrice.text = TSVManager.instance.GetCarPrice(index).ToString();
 		this.UpdateColorButtons();
-		this.UpdateUpgradeButotns();
+		this.UpdateUpgradeButtons();
 		this.UpdateStatistic();
 		this._Extras.UpdateFields();
 		this.ShowBuyPlayButton();
@@ -650,9 +648,9 @@ public class GarageController : MonoBehaviour
 
 	private void TryBuyingDecal()
 	{
-		if (ShopManager.instance.GetMoney() >= (decimal)CarsData.instance.cars[GarageController.selectedCarIndex].decals[this.selectedDecalIndex].Price)
+		if (ShopManager.instance.GetMoney() >= CarsData.instance.cars[GarageController.selectedCarIndex].decals[this.selectedDecalIndex].Price)
 		{
-			MenuController.instance.ShowBuyPopup("buy this decal", (float)CarsData.instance.cars[GarageController.selectedCarIndex].decals[this.selectedDecalIndex].Price, new MenuController.EmptyDelegate(this.BuyDecal), new MenuController.EmptyDelegate(this.SelectLastDecal));
+			MenuController.instance.ShowBuyPopup("buy this decal", CarsData.instance.cars[GarageController.selectedCarIndex].decals[this.selectedDecalIndex].Price, this.BuyDecal, this.SelectLastDecal);
 			return;
 		}
 		int needCash = CarsData.instance.cars[GarageController.selectedCarIndex].decals[this.selectedDecalIndex].Price - (int)ShopManager.instance.GetMoney();
@@ -671,11 +669,11 @@ public class GarageController : MonoBehaviour
 		MenuController.EmptyDelegate cancelDelegate = null;
 		if (!colorOwned)
 		{
-			cancelDelegate = (MenuController.EmptyDelegate)Delegate.Combine(cancelDelegate, new MenuController.EmptyDelegate(this.SelectLastColor));
+			cancelDelegate += this.SelectLastColor;
 		}
 		if (!decalOwned)
 		{
-			cancelDelegate = (MenuController.EmptyDelegate)Delegate.Combine(cancelDelegate, new MenuController.EmptyDelegate(this.SelectLastDecal));
+			cancelDelegate += this.SelectLastDecal;
 		}
 		int price = (!decalOwned) ? CarsData.instance.cars[GarageController.selectedCarIndex].decals[this.selectedDecalIndex].Price : 0;
 		price += ((!colorOwned) ? this.colorButtons[this.selectedColorIndex].price : 0);
@@ -684,13 +682,7 @@ public class GarageController : MonoBehaviour
 		if (!colorOwned && !decalOwned)
 		{
 			popupText += "this\n decal and color";
-			itemSuffix = string.Concat(new object[]
-			{
-				"Paint",
-				this.selectedColorIndex,
-				"Decal",
-				this.selectedDecalIndex
-			});
+			itemSuffix = "Paint" + this.selectedColorIndex + "Decal" + this.selectedDecalIndex;
 		}
 		else if (!colorOwned)
 		{
@@ -702,10 +694,10 @@ public class GarageController : MonoBehaviour
 			popupText += "this decal";
 			itemSuffix = "Decal" + this.selectedDecalIndex;
 		}
-		if (ShopManager.instance.GetMoney() >= (decimal)price)
+		if (ShopManager.instance.GetMoney() >= price)
 		{
 			SwrveEventsHelper.Instance.UpdatePurchasePayload(string.Empty, this.ItemName(itemSuffix));
-			MenuController.instance.ShowBuyPopup(popupText, (float)price, new MenuController.EmptyDelegate(this.BuyDecalAndColor), cancelDelegate);
+			MenuController.instance.ShowBuyPopup(popupText, price, this.BuyDecalAndColor, cancelDelegate);
 			return;
 		}
 		int needCash = price - (int)ShopManager.instance.GetMoney();
@@ -718,12 +710,12 @@ public class GarageController : MonoBehaviour
 		// The price is 0 when the decal is already owned. This lets BuyDecalAndColor run it when
 		// only the colour is new.
 		int price = (!CarsData.carsInfo[GarageController.selectedCarIndex].decals[this.selectedDecalIndex]) ? CarsData.instance.cars[GarageController.selectedCarIndex].decals[this.selectedDecalIndex].Price : 0;
-		if (ShopManager.instance.DebitBalance((decimal)price))
+		if (ShopManager.instance.DebitBalance(price))
 		{
 			MenuController.instance.UpdateMoney();
 			CarsData.carsInfo[GarageController.selectedCarIndex].decals[this.selectedDecalIndex] = true;
 			CarsData.carsInfo[GarageController.selectedCarIndex].Save();
-			SwrveComponent.Instance.SDK.Purchase(this.ItemName("Decal" + this.selectedDecalIndex), SwrveEventsHelper.Currency, (float)price, 1);
+			SwrveComponent.Instance.SDK.Purchase(this.ItemName("Decal" + this.selectedDecalIndex), SwrveEventsHelper.Currency, price, 1);
 			this.currentDecal = this.selectedDecalIndex;
 			this.ShowBuyPlayButton();
 		}
@@ -749,7 +741,7 @@ public class GarageController : MonoBehaviour
 		}
 	}
 
-	private void UpdateUpgradeButotns()
+	private void UpdateUpgradeButtons()
 	{
 		// An upgrade button locks at its maximum level. Otherwise it shows the next level and its
 		// price.
@@ -805,14 +797,14 @@ public class GarageController : MonoBehaviour
 		// itself.
 		if (TSVManager.instance.FollowsOrder && !CarsData.carsInfo[Mathf.Clamp(GarageController.selectedCarIndex - 1, 0, CarsData.carsInfo.Length - 1)].available)
 		{
-			MenuController.instance.ShowOneButtonPopup("You have to unlock previous cars first", "OK", new MenuController.EmptyDelegate(MenuController.instance.CloseOneButtonPopup));
+			MenuController.instance.ShowOneButtonPopup("You have to unlock previous cars first", "OK", MenuController.instance.CloseOneButtonPopup);
 			return;
 		}
 		int price = TSVManager.instance.GetCarPrice(GarageController.selectedCarIndex);
-		if (ShopManager.instance.GetMoney() >= (decimal)price)
+		if (ShopManager.instance.GetMoney() >= price)
 		{
 			SwrveEventsHelper.Instance.UpdatePurchasePayload(string.Empty, this.ItemName(string.Empty));
-			MenuController.instance.ShowBuyPopup("buy car", (float)price, new MenuController.EmptyDelegate(this.BuyCar), null);
+			MenuController.instance.ShowBuyPopup("buy car", price, this.BuyCar, null);
 			return;
 		}
 		int needCash = price - (int)ShopManager.instance.GetMoney();
@@ -823,12 +815,12 @@ public class GarageController : MonoBehaviour
 	private void BuyCar()
 	{
 		int price = TSVManager.instance.GetCarPrice(GarageController.selectedCarIndex);
-		if (ShopManager.instance.DebitBalance((decimal)price))
+		if (ShopManager.instance.DebitBalance(price))
 		{
 			MenuController.instance.UpdateMoney();
 			CarsData.carsInfo[GarageController.selectedCarIndex].available = true;
 			CarsData.carsInfo[GarageController.selectedCarIndex].Save();
-			SwrveComponent.Instance.SDK.Purchase(this.ItemName(string.Empty), SwrveEventsHelper.Currency, (float)price, 1);
+			SwrveComponent.Instance.SDK.Purchase(this.ItemName(string.Empty), SwrveEventsHelper.Currency, price, 1);
 			SwrveUserProperties.UpdateOwnedCars();
 			this.purchaseBar.SetActive(true);
 			this.lockedObject.SetActive(false);
@@ -894,10 +886,10 @@ public class GarageController : MonoBehaviour
 			return;
 		}
 		int carIndex = PlayerPrefs.GetInt("car", 0);
-		int races = CarsData.carsInfo[PlayerPrefs.GetInt("favouriteCarIndex", 0)].races;
+		int favouriteRaces = CarsData.carsInfo[PlayerPrefs.GetInt("favouriteCarIndex", 0)].races;
 		CarsData.carsInfo[carIndex].races++;
 		CarsData.carsInfo[carIndex].Save();
-		if (races < CarsData.carsInfo[carIndex].races)
+		if (favouriteRaces < CarsData.carsInfo[carIndex].races)
 		{
 			PlayerPrefs.SetInt("favouriteCarIndex", carIndex);
 			PlayerPrefs.SetString("favouriteCar", CarsData.instance.cars[carIndex].displayName);
